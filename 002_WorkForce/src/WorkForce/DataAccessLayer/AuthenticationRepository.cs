@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using Catnap;
+using Mivoza.Runtime.Utils;
+using Catnap.Citeria.Conditions;
+using au.com.pelreza.mobile.common;
+using au.com.pelreza.mobile.securitymanagement;
+
+namespace WorkForce.DataAccessLayer
+{
+    public class AuthenticationRepository
+    {
+        public AuthenticationRepository()
+            : base()
+        {
+        }
+
+        public static IEnumerable<Authentication> FindActive()
+        {
+            using (var uow = UnitOfWork.Start())
+            {
+                AuthenticationCriteria criteria = new AuthenticationCriteria().Active();
+                var results = (List<Authentication>)uow.Session.List<Authentication>(criteria);
+                return results;
+            }
+        }
+
+        public static IEnumerable<Authentication> FindByUsername(string username)
+        {
+            using (var uow = UnitOfWork.Start())
+            {
+                AuthenticationCriteria criteria = new AuthenticationCriteria().ByUsername(username);
+                var results = (List<Authentication>)uow.Session.List<Authentication>(criteria);
+                return results;
+            }
+        }
+
+        public static IEnumerable<Authentication> FindAuthenticated()
+        {
+            using (var uow = UnitOfWork.Start())
+            {
+                AuthenticationCriteria criteria = new AuthenticationCriteria().Authenticated();
+                var results = (List<Authentication>)uow.Session.List<Authentication>(criteria);
+                return results;
+            }
+        }
+
+        public static void Save(Authentication authentication)
+        {
+            using (var uow = UnitOfWork.Start())
+            {
+                uow.Session.SaveOrUpdate(authentication);
+            }
+        }
+
+        public static void Delete(Authentication authentication)
+        {
+            using (var uow = UnitOfWork.Start())
+            {
+                uow.Session.Delete(authentication);
+            }
+        }
+    }
+}
