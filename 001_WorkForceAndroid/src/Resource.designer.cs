@@ -58,6 +58,28 @@ namespace WorkForce.Android
 			global::Mivoza.Runtime.Android.Resource.String.library_name = 2131099648;
 		}
 		
+		/// <summary>Struktura wspierająca zasoby Animation.</summary>
+		public class Animation
+		{
+			
+			public const int slide_in_left = 2131492864;
+			
+			public const int slide_in_right = 2131492865;
+			
+			public const int slide_out_left = 2131492866;
+			
+			public const int slide_out_right = 2131492867;
+			
+			static Animation()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Animation()
+			{
+			}
+		}
+		
 		/// <summary>Struktura wspierająca zasoby Animator.</summary>
 		public class Animator
 		{
@@ -289,6 +311,20 @@ namespace WorkForce.Android
 			public const int urgent_icon = 2130837526;
 			
 			public const int mivoza = 2130837527;
+			
+			public const int action_sent = 2130837528;
+			
+			public const int Asterix = 2130837529;
+			
+			public const int icon_envelopeopen = 2130837530;
+			
+			public const int list_background = 2130837531;
+			
+			public const int list_item_state = 2130837532;
+			
+			public const int list_selector = 2130837533;
+			
+			public const int WorkForceRedLogo = 2130837534;
 			
 			static Drawable()
 			{
@@ -536,6 +572,144 @@ namespace WorkForce.Android
 			
 			public const int wvMapDisplay = 2131427397;
 			
+			public const int action_view_locations = 2131427444;
+			
+			public const int arrived_at_location_name_lbl = 2131427445;
+			
+			public const int auth_login_button = 2131427446;
+			
+			public const int auth_login_password = 2131427447;
+			
+			public const int auth_login_username = 2131427448;
+			
+			public const int auth_login_vehicle = 2131427449;
+			
+			public const int cell_job_delivery_container = 2131427450;
+			
+			public const int cell_job_delivery_data = 2131427451;
+			
+			public const int cell_job_details_image = 2131427452;
+			
+			public const int cell_job_id = 2131427453;
+			
+			public const int cell_job_id_label = 2131427454;
+			
+			public const int cell_job_pickup_container = 2131427455;
+			
+			public const int cell_job_pickup_data = 2131427456;
+			
+			public const int cell_job_status = 2131427457;
+			
+			public const int cell_job_status_label = 2131427458;
+			
+			public const int cell_job_time = 2131427459;
+			
+			public const int cell_priority = 2131427460;
+			
+			public const int container = 2131427461;
+			
+			public const int details_image = 2131427462;
+			
+			public const int fragment_container = 2131427463;
+			
+			public const int item_details = 2131427464;
+			
+			public const int job_details_location_fragment = 2131427465;
+			
+			public const int job_item_checkbox = 2131427466;
+			
+			public const int job_item_description = 2131427467;
+			
+			public const int label_view_job_priority = 2131427468;
+			
+			public const int label_view_location_address2 = 2131427469;
+			
+			public const int label_view_location_state = 2131427470;
+			
+			public const int location_details = 2131427471;
+			
+			public const int location_name = 2131427472;
+			
+			public const int login_progress = 2131427473;
+			
+			public const int master_content_fragment = 2131427474;
+			
+			public const int menu_done = 2131427475;
+			
+			public const int menu_item_add_message = 2131427476;
+			
+			public const int menu_item_cancel = 2131427477;
+			
+			public const int menu_item_delete = 2131427478;
+			
+			public const int menu_item_details = 2131427479;
+			
+			public const int menu_item_logout = 2131427480;
+			
+			public const int menu_item_refresh = 2131427481;
+			
+			public const int menu_next_task = 2131427482;
+			
+			public const int menu_signature_submit = 2131427483;
+			
+			public const int menu_start_task = 2131427484;
+			
+			public const int menuSettings = 2131427485;
+			
+			public const int message_created_text = 2131427486;
+			
+			public const int message_icon_image = 2131427487;
+			
+			public const int message_subject_text = 2131427488;
+			
+			public const int spinnerValue = 2131427489;
+			
+			public const int text_view_job_customer = 2131427490;
+			
+			public const int text_view_job_dueDate = 2131427491;
+			
+			public const int text_view_job_identifier = 2131427492;
+			
+			public const int text_view_job_notes = 2131427493;
+			
+			public const int text_view_job_notes_label = 2131427494;
+			
+			public const int text_view_job_priority = 2131427495;
+			
+			public const int text_view_job_total_weight_label = 2131427496;
+			
+			public const int text_view_job_total_weight_val = 2131427497;
+			
+			public const int text_view_job_type = 2131427498;
+			
+			public const int text_view_job_type_label = 2131427499;
+			
+			public const int text_view_location_address1 = 2131427500;
+			
+			public const int text_view_location_address2 = 2131427501;
+			
+			public const int text_view_location_contact_name = 2131427502;
+			
+			public const int text_view_location_contact_number = 2131427503;
+			
+			public const int text_view_location_name = 2131427504;
+			
+			public const int text_view_location_post_code = 2131427505;
+			
+			public const int text_view_location_state = 2131427506;
+			
+			public const int text_view_location_suburb = 2131427507;
+			
+			public const int text_view_location_type = 2131427508;
+			
+			public const int tvCreatedDate = 2131427509;
+			
+			public const int tvReceiver = 2131427510;
+			
+			public const int tvSubject = 2131427511;
+			
+			public const int webView1 = 2131427512;
+			
 			static Id()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -598,6 +772,32 @@ namespace WorkForce.Android
 			
 			public const int UnableToDeliver = 2130903063;
 			
+			public const int fragment_arrived_at_location = 2130903064;
+			
+			public const int fragment_depart_task_details = 2130903065;
+			
+			public const int fragment_job_item_details = 2130903066;
+			
+			public const int fragment_map_directions = 2130903067;
+			
+			public const int fragment_view_job_details = 2130903068;
+			
+			public const int fragment_view_location_details = 2130903069;
+			
+			public const int list_item_message = 2130903070;
+			
+			public const int listitem_job_location = 2130903071;
+			
+			public const int ListItem_JobItem = 2130903072;
+			
+			public const int MasterActivity = 2130903073;
+			
+			public const int message_details = 2130903074;
+			
+			public const int signature = 2130903075;
+			
+			public const int tab_content = 2130903076;
+			
 			static Layout()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -641,6 +841,34 @@ namespace WorkForce.Android
 			public const int Signature = 2131361805;
 			
 			public const int UnableToDeliver = 2131361806;
+			
+			public const int job_start = 2131361807;
+			
+			public const int JobListItemActions = 2131361808;
+			
+			public const int JobListOptions = 2131361809;
+			
+			public const int location_details = 2131361810;
+			
+			public const int main = 2131361811;
+			
+			public const int master = 2131361812;
+			
+			public const int menu_arrived_at_location = 2131361813;
+			
+			public const int menu_dialog_save = 2131361814;
+			
+			public const int menu_location_popup = 2131361815;
+			
+			public const int message_details_menu = 2131361816;
+			
+			public const int messages = 2131361817;
+			
+			public const int popup_job_items_delivered = 2131361818;
+			
+			public const int signature_menu = 2131361819;
+			
+			public const int UnableToDeliverMenu = 2131361820;
 			
 			static Menu()
 			{
@@ -756,6 +984,34 @@ namespace WorkForce.Android
 			
 			public const int title_activity_login = 2131099680;
 			
+			public const int action_cant_deliver_item = 2131099698;
+			
+			public const int action_delivered_item = 2131099699;
+			
+			public const int action_sign_for_item = 2131099700;
+			
+			public const int action_unable_to_sign_for_item = 2131099701;
+			
+			public const int action_undo_item = 2131099702;
+			
+			public const int continue_title = 2131099703;
+			
+			public const int label_tab_jobs = 2131099704;
+			
+			public const int label_tab_map = 2131099705;
+			
+			public const int label_tab_messages = 2131099706;
+			
+			public const int label_tab_settings = 2131099707;
+			
+			public const int login_progress_connecting = 2131099708;
+			
+			public const int start_task = 2131099709;
+			
+			public const int tab_messages = 2131099710;
+			
+			public const int title_job_list = 2131099711;
+			
 			static String()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -798,6 +1054,14 @@ namespace WorkForce.Android
 			
 			public const int TwoPaneList = 2131296260;
 			
+			public const int AppActionBarTheme = 2131296270;
+			
+			public const int PopupMenu_Dark = 2131296271;
+			
+			public const int PopupMenuDark = 2131296272;
+			
+			public const int PopupMenuRed = 2131296273;
+			
 			static Style()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -813,6 +1077,8 @@ namespace WorkForce.Android
 		{
 			
 			public const int Preferences = 2131034112;
+			
+			public const int preferences = 2131034113;
 			
 			static Xml()
 			{

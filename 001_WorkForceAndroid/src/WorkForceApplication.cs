@@ -8,7 +8,6 @@ using au.com.pelreza.mobile.codetablemanagement;
 using au.com.pelreza.mobile.taskmanagement;
 
 using WorkForce.BusinessLayer;
-using WorkForce.BusinessLayer.Attributes;
 using WorkForce.BusinessLayer.Managers;
 using WorkForce.Configuration;
 using WorkForce.DataLayer;
@@ -236,7 +235,7 @@ namespace WorkForce.Android
 					Log.LogInfo( "InitCommunications::Network not online line - ReachabilityStatus.NotReachable" );
 					break;
 					
-				case ReachabilityStatus.ReachableByWiFi:
+				case ReachabilityStatus.ViaWiFi:
 					// Get the wifi ip address of the wifi connection 
 
 					Settings.DeviceIP = NetworkUtility.Instance.GetDeviceWiFiIP();
@@ -257,7 +256,7 @@ namespace WorkForce.Android
 					}
 					break;
 						
-				case ReachabilityStatus.ReachableByWAN:
+				case ReachabilityStatus.ViaWWAN:
 					Settings.DeviceIP = NetworkUtility.Instance.GetDeviceWANIP();
 
 					if( string.IsNullOrEmpty( Settings.DeviceIP ) )
@@ -283,7 +282,7 @@ namespace WorkForce.Android
 							Log.LogInfo( "Reachibility Update - Connection to host is not reachable." );
 							break;
 							
-						case ReachabilityStatus.ReachableByWiFi:
+						case ReachabilityStatus.ViaWiFi:
 							Log.LogInfo( "Reachibility Update - Connection to host is now reachable via WiFi." );
 							Settings.DeviceIP = NetworkUtility.Instance.GetDeviceWiFiIP(); 
 
@@ -301,7 +300,7 @@ namespace WorkForce.Android
 							( (ServerUpdateQueue)task ).Enqueue();
 							break;
 							
-						case ReachabilityStatus.ReachableByWAN:
+						case ReachabilityStatus.ViaWWAN:
 							Log.LogInfo( "Reachibility Update - Connection to host is now reachable via WWAN." );
 							Settings.DeviceIP = NetworkUtility.Instance.GetDeviceWANIP();
 							
@@ -441,7 +440,7 @@ namespace WorkForce.Android
 		/// <param name="job">Job.</param>
 		public void StartJob( Job job )
 		{
-			// Any status other than ACCEPTED, including ON_THE_ROAD, goes through AcceptJob first,
+			// Any status other than ACCEPTED, including STARTED, goes through AcceptJob first,
 			// which sends a separate accept status update.
 			if( job.Status != JobStateManagement.GetJobStatus( JobStateManagement.JOB_STATUS.ACCEPTED ) )
 			{
@@ -449,16 +448,16 @@ namespace WorkForce.Android
 				AcceptJob( job );
 			}
 
-			job.TaskState = JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.JOB_TASKS_SUBMITTED );
-			job.Status = JobStateManagement.GetJobStatus( JobStateManagement.JOB_STATUS.ON_THE_ROAD );
+			job.TaskState = JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.IN_PROGRESS );
+			job.Status = JobStateManagement.GetJobStatus( JobStateManagement.JOB_STATUS.STARTED );
 
 			//Trasition all tasks in this job to STARTED
 			foreach( var location in job.Locations ){
 				// Any location whose task type is not the pickup type is treated as a delivery.
 				if( ( location.MyTaskType.Name == JobManager.PICKUP_JOB_NAME ) ){
-					location.status = JobStateManagement.GetPickupStatus( JobStateManagement.PICKUP_STATUS.STARTED );
+					location.status = JobStateManagement.GetPickupStatus( JobStateManagement.PICKUP_STATUS.PICKUP_STARTED );
 				}else{
-					location.status = JobStateManagement.GetDeliveryStatus( JobStateManagement.DELIVERY_STATUS.STARTED );
+					location.status = JobStateManagement.GetDeliveryStatus( JobStateManagement.DELIVERY_STATUS.DELIVERY_STARTED );
 				}
 			}
 
@@ -481,13 +480,13 @@ namespace WorkForce.Android
 			
 			// A job that is not on the road is started first, which also marks all its locations
 			// STARTED before this one is set to ARRIVED.
-			if( job.Status != JobStateManagement.GetJobStatus( JobStateManagement.JOB_STATUS.ON_THE_ROAD ) )
+			if( job.Status != JobStateManagement.GetJobStatus( JobStateManagement.JOB_STATUS.STARTED ) )
 			{
 				StartJob( job );
 			}
 
-			string arrivedTaskStateCode = JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.JOB_TASKS_SUBMITTED );
-			location.status = JobStateManagement.GetDeliveryStatus( JobStateManagement.DELIVERY_STATUS.ARRIVED );
+			string arrivedTaskStateCode = JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.IN_PROGRESS );
+			location.status = JobStateManagement.GetDeliveryStatus( JobStateManagement.DELIVERY_STATUS.ARRIVED_DELIVERY );
 
 			JobLocationsManager.UpdateJobLocationStatus(
 				CurrentJob,
@@ -528,7 +527,7 @@ namespace WorkForce.Android
 			// Items are pushed before the location is marked FINISHED.
 			JobLocationsManager.UpdateJobLocationItemsToServer( job, location);
 
-			location.status = JobStateManagement.GetDeliveryStatus( JobStateManagement.DELIVERY_STATUS.FINISHED );
+			location.status = JobStateManagement.GetDeliveryStatus( JobStateManagement.DELIVERY_STATUS.DEPARTED_DELIVERY );
 			string departTaskStateCode = JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.JOB_ROUTE_TO_NEXT_CUSTOMER );
 
 			JobLocationsManager.UpdateJobLocationStatus(
@@ -562,7 +561,7 @@ namespace WorkForce.Android
 				location.ReasonCodeGUID = reasonCode.Guid;
 			}
 			//Save Job and Location
-			job.TaskState = JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.JOB_TASKS_COMPLETED );
+			job.TaskState = JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.COMPLETED );
 
 			JobManager.UpdateJobLocationStatus(
 				job,

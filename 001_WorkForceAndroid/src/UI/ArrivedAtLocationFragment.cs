@@ -52,6 +52,7 @@ namespace WorkForce.Android.UI
             // The stop comes from the application state, not from the ARG_LOCATION_ID argument, so
             // the caller must set CurrentLocation first.
             mLocation = mApp.CurrentLocation;
+            mLocationId = Arguments.GetInt(ARG_LOCATION_ID);
 
             SetHasOptionsMenu(true);
         }
@@ -86,8 +87,6 @@ namespace WorkForce.Android.UI
             var deliveryItemsFragment = new JobItemListFragment();
 
             var args = new Bundle();
-            // mLocationId is never assigned from the arguments, so 0 is passed to the item list
-            // and to the depart screen.
             args.PutInt(JobItemListFragment.ARG_LOCATION_ID, mLocationId);
             args.PutBoolean(JobItemListFragment.ARG_DISPLAY_PICKUP_ITEMS, false);
             deliveryItemsFragment.Arguments = args;

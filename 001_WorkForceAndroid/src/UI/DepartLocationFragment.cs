@@ -7,7 +7,7 @@ using Android.Content;
 using Android.Widget;
 
 using au.com.pelreza.mobile.taskmanagement;
-using WorkForce.Configuration.Settings;
+using static WorkForce.Configuration.Settings;
 using WorkForce.BusinessLayer.Managers;
 
 namespace WorkForce.Android.UI

@@ -34,8 +34,7 @@ namespace WorkForce.Android.UI
 		// the calling parameters
 		private Job mJob = null;
 		/// <summary>
-		/// Never assigned; the job always comes from mApp.CurrentJob, not from the ARG_JOB_ID
-		/// argument.
+		/// Read from the ARG_JOB_ID argument; the job itself comes from mApp.CurrentJob.
 		/// </summary>
 		private int mJobId = 0;
 
@@ -57,6 +56,7 @@ namespace WorkForce.Android.UI
 			{
 				// Defaults to editable when the argument is absent.
 				mReadOnly = (Arguments.ContainsKey (ARG_READ_ONLY)) ? Arguments.GetBoolean (ARG_READ_ONLY) : false;
+				mJobId = Arguments.GetInt (ARG_JOB_ID);
 			}
 
 			// of course you want to show the menu!
@@ -138,9 +138,7 @@ namespace WorkForce.Android.UI
 					var fragment = new JobLocationListFragment();
 					var args = new Bundle();
 					args.PutInt(JobLocationListFragment.ARG_JOB_ID, mJob.JobId);
-					// Stored under ARG_JOB_ID, so this boolean overwrites the job id put on the
-					// line above in the same bundle.
-					args.PutBoolean(JobLocationListFragment.ARG_JOB_ID, mReadOnly);
+					args.PutBoolean(JobLocationListFragment.ARG_READ_ONLY, mReadOnly);
 					fragment.Arguments = args;
 
 					ChildFragmentManager.BeginTransaction ().

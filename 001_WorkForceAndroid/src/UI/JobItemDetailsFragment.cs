@@ -4,7 +4,7 @@ using Android.App;
 using Android.Content;
 
 using au.com.pelreza.mobile.taskmanagement;
-using WorkForce.Configuration.Settings;
+using static WorkForce.Configuration.Settings;
 using WorkForce.BusinessLayer.Managers;
 
 namespace WorkForce.Android.UI

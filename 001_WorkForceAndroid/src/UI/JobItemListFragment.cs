@@ -14,10 +14,8 @@ using Xamarin.Controls;
 using WorkForce.Android.UI.Adapters;
 using WorkForce.Android.UI.Events;
 
-using au.com.dranebex.mobile.core.utils;
 using au.com.pelreza.mobile.taskmanagement;
-using WorkForce.Configuration.Settings;
-using WorkForce.Android.Maps;
+using static WorkForce.Configuration.Settings;
 using WorkForce.BusinessLayer.Managers;
 
 namespace WorkForce.Android.UI

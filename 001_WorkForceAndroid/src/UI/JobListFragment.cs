@@ -113,19 +113,19 @@ namespace WorkForce.Android.UI
 			Job nextJob;
 			inProgress = false;
 			nextJob = mJobs.Find (j => 
-				(j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.Started) ||
+				(j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.IN_PROGRESS) ||
 					j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.Suspended) ||
 					j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.Stopped))
 						&& (j.Locations != null && j.Locations.Exists (l => 
-							l.status == JobStateManagement.GetPickupStatus(JobStateManagement.PICKUP_STATUS.Pending) ||
-							l.status == JobStateManagement.GetDeliveryStatus(JobStateManagement.DELIVERY_STATUS.Pending))));
+							l.status == JobStateManagement.GetPickupStatus(JobStateManagement.PICKUP_STATUS.PICKUP_STARTED) ||
+							l.status == JobStateManagement.GetDeliveryStatus(JobStateManagement.DELIVERY_STATUS.DELIVERY_STARTED))));
 
 			if (nextJob != null) {
 				inProgress = true;
 				return nextJob;				
 			}
 
-			nextJob = mJobs.Find (j => 	j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.Started) ||
+			nextJob = mJobs.Find (j => 	j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.IN_PROGRESS) ||
 					j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.Stopped) ||
 					j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.Suspended)
 				   	);

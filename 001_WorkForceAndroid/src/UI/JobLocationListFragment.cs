@@ -139,7 +139,7 @@ namespace WorkForce.Android.UI
                 args.PutInt(LocationDetailsFragment.ARG_LOCATION_ID, location.JobLocationId);
                 fragment.Arguments = args;
 
-                (this.ParentFragment as TabContentFragment).ShowFragment(fragment, true, LocationDetailsFragment.TAG);
+                (this.ParentFragment as TabContentFragment ?? this.ParentFragment.ParentFragment as TabContentFragment).ShowFragment(fragment, true, LocationDetailsFragment.TAG);
             }
         }
 

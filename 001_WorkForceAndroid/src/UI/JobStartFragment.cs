@@ -25,7 +25,7 @@ namespace WorkForce.Android.UI {
 		// the calling parameters
 		private Job mJob = null;
 		/// <summary>
-		/// Never assigned, so the location list always receives job id 0.
+		/// Read from the ARG_JOB_ID argument and passed on to the location list.
 		/// </summary>
 		private int mJobId = 0;
 
@@ -39,6 +39,7 @@ namespace WorkForce.Android.UI {
 			// get current application
 			mApp = WorkForceApplication.getApplication ();
 			mJob = mApp.CurrentJob;
+			mJobId = Arguments.GetInt (ARG_JOB_ID);
 
 			// set the menu
 			SetHasOptionsMenu (true);

@@ -79,7 +79,7 @@ namespace WorkForce.Android.UI
 			base.OnNewIntent (intent);
 
 			// A missing extra falls back to Jobs. GetTabAt indexes follow the AddTab order in
-			// OnCreate: Jobs 0, Messages 1, Map 2.
+			// OnCreate: Jobs 0, Messages 1, Map 2, Settings 3.
 			switch ((Tabs)intent.GetIntExtra (ARG_SHOW_TAB, (int)Tabs.Jobs))
 			{
 			case Tabs.Jobs:
@@ -88,8 +88,11 @@ namespace WorkForce.Android.UI
 			case Tabs.Messages:
 				ActionBar.SelectTab (ActionBar.GetTabAt (1));
 				break;
-			case Tabs.Settings:
+			case Tabs.Map:
 				ActionBar.SelectTab (ActionBar.GetTabAt (2));
+				break;
+			case Tabs.Settings:
+				ActionBar.SelectTab (ActionBar.GetTabAt (3));
 				break;
 			}
 		}
@@ -234,6 +237,7 @@ namespace WorkForce.Android.UI
 			ActionBar.Tab mapTab = createMapTab ();
 			// Map is the third tab added, so it sits at index 2.
 			ActionBar.AddTab (mapTab);
+			ActionBar.AddTab (settingsTab);
 			
 			//~~~~~~ do we need to show a specific tab?
 			if (Intent != null)

@@ -51,7 +51,7 @@ namespace WorkForce.Android.UI
 		{
 			// Rebuilt on every resume, so the list picks up messages fetched by the refresh
 			// action.
-			var list = MessageManager.GetMessages ();
+			var list = new System.Collections.Generic.List<Message> (MessageManager.GetMessages ());
 			// Descending by MessageId, so the highest id (assumed newest) is at the top.
 			list.Sort ((a, b) => b.MessageId.CompareTo (a.MessageId));
 			var adapter = new MessageListItemAdapter (Activity, Resource.Layout.list_item_message, list);

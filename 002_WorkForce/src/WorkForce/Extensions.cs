@@ -3,7 +3,6 @@ using au.com.pelreza.mobile.attributemanagement;
 using au.com.pelreza.mobile.taskmanagement;
 using WorkForce.BusinessLayer;
 using WorkForce.BusinessLayer.Managers;
-using Mivoza.Runtime.BusinessLayer;
 
 namespace WorkForce {
 	/// <summary>

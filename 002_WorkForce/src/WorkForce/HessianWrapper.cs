@@ -30,8 +30,9 @@ namespace WorkForce
 
             CHessianProxyFactory factory = new CHessianProxyFactory ();
 
-            // The two strings are joined with no separator, so the server value has to end with
-            // "/" itself.
+            // The two strings are joined with no separator: the service name brings its own
+            // leading "/" ("/mobile-tasks"), so the server is given without a trailing one. Before
+            // SetSettings both are null and new Uri("") throws UriFormatException.
             Uri uri = new Uri (server + serviceName);
             HessianMethodCaller = new CHessianMethodCaller (
                 factory, 

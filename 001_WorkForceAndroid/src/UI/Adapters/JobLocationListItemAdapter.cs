@@ -42,12 +42,11 @@ namespace WorkForce.Android.UI.Adapters
         }
 
         /// <summary>
-        /// Uses the base list directly, so this id is one position behind the row that GetView
-        /// draws for the same position.
+        /// Shifted by one for the header row, as in GetView; the header's id is 0.
         /// </summary>
         public override long GetItemId(int position)
         {
-            var item = GetItem(position);
+            var item = position > 0 ? GetItem(position - 1) : null;
             if (item != null)
             {
                 return item.JobLocationId;

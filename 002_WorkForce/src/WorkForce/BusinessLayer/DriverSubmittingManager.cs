@@ -3,14 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using au.com.pelreza.mobile.taskmanagement;
-using au.com.pelreza.mobile.driverstatistics;
-using au.com.pelreza.mobile.driverperformance.simpletypes;
-using au.com.pelreza.mobile.messagingmanagement;
-using au.com.pelreza.mobile.signaturemanagement;
-using Mivoza.Mobile.Imaging;
 using Mivoza.Runtime.QueueManagement;
 using Mivoza.Runtime.Network;
-using Mivoza.Runtime.Support;
 using Mivoza.Runtime.Logging;
 
 using Mivoza.Runtime.StatefulService;
@@ -18,8 +12,6 @@ using Mivoza.Runtime.StatefulService;
 using WorkForce.DataAccessLayer;
 using WorkForce.Services;
 using WorkForce.BusinessLayer.Managers;
-using Mivoza.Mobile.Services;
-using au.com.pelreza.mobile.imageservice;
 using au.com.pelreza.mobile.attributemanagement;
 
 namespace WorkForce.BusinessLayer

@@ -219,10 +219,10 @@ namespace WorkForce.BusinessLayer
                 // Status strings from the pickup and delivery sets are compared against the one
                 // Location, so this holds for either kind of stop.
                 return
-                    Location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.PICKED_UP)
+                    Location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.DEPARTED_PICKUP)
                     || Location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.ARRIVED_BUT_UNABLE_TO_PICKUP)
                     || Location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.UNABLE_TO_PICKUP)
-                    || Location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DELIVERED)
+                    || Location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DEPARTED_DELIVERY)
                     || Location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER)
                     || Location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.UNABLE_TO_DELIVER);
             }
@@ -232,8 +232,8 @@ namespace WorkForce.BusinessLayer
         {
             get
             {
-                return Location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.INITIAL)
-                || Location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.INITIAL);
+                return Location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.PICKUP_UNACTIONED)
+                || Location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DELIVERY_UNACTIONED);
             }
         }
 
@@ -241,8 +241,8 @@ namespace WorkForce.BusinessLayer
         {
             get
             {
-                return Location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.AT_LOCATION)
-                    || Location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.AT_LOCATION);
+                return Location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.ARRIVED_PICKUP)
+                    || Location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.ARRIVED_DELIVERY);
             }
         }
 

@@ -2,12 +2,6 @@ namespace WorkForce.Configuration {
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using Android.App;
-	using Android.Content;
-	using Android.OS;
-	using Android.Runtime;
-	using Android.Views;
-	using Android.Widget;
 	
 	using au.com.pelreza.mobile.codetablemanagement;
 	
@@ -15,8 +9,6 @@ namespace WorkForce.Configuration {
 	using System.Reflection;
 	using System.Xml.Serialization;
 	
-	using au.com.pelreza.mobile.gps;
-	using au.com.pelreza.mobile.services.obj;
 
 	using Mivoza.Runtime.Logging;
 
@@ -96,7 +88,6 @@ namespace WorkForce.Configuration {
 			// The searched class's own properties are checked before its nested classes, so a
 			// top-level name wins over a nested one with the same name.
 			PropertyInfo found = settingsClass.GetProperties()
-					.DefaultIfEmpty(null)
 					.SingleOrDefault(p => p.Name == propertyName);
 			if(found == null) {
 				// recursively search nested classes

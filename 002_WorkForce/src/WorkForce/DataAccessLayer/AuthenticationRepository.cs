@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Catnap;
-using Mivoza.Runtime.Utils;
 using Catnap.Citeria.Conditions;
-using au.com.pelreza.mobile.common;
 using au.com.pelreza.mobile.securitymanagement;
 
 namespace WorkForce.DataAccessLayer

@@ -6,13 +6,9 @@ using au.com.pelreza.mobile.taskmanagement;
 
 using Catnap;
 using Catnap.Citeria.Conditions;
-using Catnap.Citeria.Projections;
 using Catnap.Database;
-using Catnap.Support;
-using Catnap.Web.Sql;
 
 using Mivoza.Runtime.Logging;
-using Mivoza.Runtime.Support;
 
 namespace WorkForce.DataAccessLayer
 {

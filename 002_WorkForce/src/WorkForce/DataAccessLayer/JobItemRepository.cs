@@ -18,24 +18,6 @@ namespace WorkForce.DataAccessLayer
     /// </summary>
     public class JobItemRepository
     {
-        /// <summary>
-        /// Column names are passed as strings, so the compiler does not check them against the
-        /// mapped names.
-        /// </summary>
-        private class JobItemCriteria : Criteria<JobItem>
-        {
-
-            /// <summary>
-            /// Matches only the item with this id that also belongs to the given job.
-            /// </summary>
-            public JobItemCriteria JobItemByIdAndJobId(int itemId, int jobID)
-            {
-                Equal("JobItemId", itemId);
-                Equal("Job_id", jobID);
-                return this;
-            }
-        }
-
         private class ItemTypeCriteria : Criteria<ItemType>
         {
             public ItemTypeCriteria ItemTypeByMivozaItemTypeID(int MivozaItemTypeId)
@@ -92,7 +74,10 @@ namespace WorkForce.DataAccessLayer
 
             using (IUnitOfWork uow = UnitOfWork.Start())
             {   
-                List<JobItem> jobItems = (List<JobItem>)uow.Session.List<JobItem>(new JobItemCriteria().JobItemByIdAndJobId(jobItemId, jobId));
+                // JobItems holds no job id: the item's location must belong to the job.
+                List<JobItem> jobItems = (List<JobItem>)uow.Session.List<JobItem>(new DbCommandSpec()
+                    .SetCommandText("select ji.* from JobItems ji inner join JobLocations jl on jl.JobLocationId = ji.JobLocation_Id where ji.JobItemId = @itemIdParam and jl.Job_id = @jobIdParam")
+                    .AddParameter(itemIdParam => jobItemId).AddParameter(jobIdParam => jobId));
                 if (jobItems != null && jobItems.Count > 0)
                 {
                     item = jobItems[0];

@@ -2,9 +2,6 @@ using au.com.pelreza.mobile.taskmanagement;
 
 using Catnap;
 using Catnap.Citeria.Conditions;
-using Catnap.Citeria.Projections;
-using Catnap.Support;
-using Catnap.Web.Sql;
 
 using Mivoza.Runtime.Logging;
 

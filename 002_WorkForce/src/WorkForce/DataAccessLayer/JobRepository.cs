@@ -8,7 +8,6 @@ using au.com.pelreza.mobile.attributemanagement;
 using au.com.pelreza.mobile.drivermanagement;
 using au.com.pelreza.mobile.vehiclemanagement;
 using au.com.pelreza.mobile.devicemanagement;
-using au.com.pelreza.mobile.trailermanagement;
 
 namespace WorkForce.DataAccessLayer
 {

@@ -11,7 +11,7 @@ namespace WorkForce.DataAccessLayer
 
         public MessageCriteria MessageByID(int jobID)
         {
-            Equal("ID", jobID);
+            Equal("MessageId", jobID);
             return this;
         }
 

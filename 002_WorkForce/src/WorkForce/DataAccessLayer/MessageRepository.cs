@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using au.com.pelreza.mobile.messagemanagement;
 using Catnap;
-using Mivoza.Runtime.Utils;
 using Mivoza.Runtime.Logging;
 
 namespace WorkForce.DataAccessLayer

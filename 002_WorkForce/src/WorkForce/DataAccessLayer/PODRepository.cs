@@ -4,8 +4,6 @@ using au.com.pelreza.mobile.taskmanagement;
 
 using Catnap;
 using Catnap.Citeria.Conditions;
-using Catnap.Support;
-using Catnap.Web.Sql;
 
 using Mivoza.Runtime.Logging;
 

@@ -4,9 +4,6 @@ using System.Reflection;
 using au.com.pelreza.mobile.taskmanagement;
 using au.com.pelreza.mobile.drivermanagement;
 using au.com.pelreza.mobile.taskmanagement.svc;
-using Com.Caucho.Hessian.Client;
-using Com.Caucho.MAF;
-using Com.Caucho.Hessian;
 
 namespace WorkForce.Services
 {

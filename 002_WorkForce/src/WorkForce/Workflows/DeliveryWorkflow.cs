@@ -1,6 +1,5 @@
 using WorkForce.BusinessLayer.Managers;
 using WorkForce.WorkFlows.Validators;
-using au.com.pelreza.mobile.services.obj;
 using Rainbow.ObjectFlow.Helpers;
 using Rainbow.ObjectFlow.Interfaces;
 using Rainbow.ObjectFlow.Stateful;
@@ -46,8 +45,8 @@ namespace WorkForce.Workflows
 
 			job.When (
 				(context, opts) => {
-						return opts != null && ((JobStateManagement.DELIVERY_STATUS)opts["next"]) == JobStateManagement.DELIVERY_STATUS.UNABLE_TO_DELIVER
-							|| ((JobStateManagement.DELIVERY_STATUS)opts["next"]) == JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER;
+						return opts != null && (((JobStateManagement.DELIVERY_STATUS)opts["next"]) == JobStateManagement.DELIVERY_STATUS.UNABLE_TO_DELIVER
+							|| ((JobStateManagement.DELIVERY_STATUS)opts["next"]) == JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER);
 				})
 				.BranchTo( atButUnableToDel );
 

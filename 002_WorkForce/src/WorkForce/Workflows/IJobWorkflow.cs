@@ -1,5 +1,5 @@
 using Rainbow.ObjectFlow.Stateful;
-using WorkForce.BusinessLayer.Managers.JobStateManagement;
+using static WorkForce.BusinessLayer.Managers.JobStateManagement;
 using WorkForce.BusinessLayer;
  
 
@@ -11,5 +11,7 @@ namespace WorkForce.Workflows {
 	public interface IJobWorkflow : IWorkflowMediator<StatefulJob>, IStateObserver<StatefulJob>
 	{
 		void TransitionTo(StatefulJob job, JOB_STATUS step);
+
+		bool IsEndStatus(JOB_STATUS step);
 	}
 }

@@ -1,19 +1,12 @@
 using System;
 using WorkForce.BusinessLayer.Managers;
 using WorkForce.WorkFlows.Validators;
-using au.com.pelreza.mobile.services.obj;
 using Rainbow.ObjectFlow.Helpers;
 using Rainbow.ObjectFlow.Interfaces;
 using Rainbow.ObjectFlow.Stateful;
 
 namespace WorkForce.Workflows
 {
-	public interface IJobWorkflow : IWorkflowMediator<StatefulJob> {
-		void TransitionTo( StatefulJob job, JobStateManagement.JOB_STATUS step );
-
-		bool IsEndStatus( JobStateManagement.JOB_STATUS step );
-	}
-
 	/// <summary>
 	/// Moves a job through dispatch acknowledgement, received, accepted, started, and then either
 	/// completed or rejected. Each Yield waits for the next TransitionTo.
@@ -111,14 +104,14 @@ namespace WorkForce.Workflows
 			{
 				// The task state is set before saving so that the stored job and the server update
 				// agree.
-				subject.Job.TaskState = JobStateManagement.GetJobTaskState((int)JobStateManagement.JOB_TASK_STATE.COMPLETED);
+				subject.Job.TaskState = JobStateManagement.GetJobTaskState((int)JobStateManagement.TASK_STATE.COMPLETED);
 
 				JobManager.SaveJob( subject.Job );
 
 				JobManager.UpdateJobStatus(subject.Job, "Job " + subject.Job.Identifier + " " + subject.Job.Status);
 			} else if (subject.JobStatus == JobStateManagement.JOB_STATUS.REJECTED)
 			{
-				subject.Job.TaskState = JobStateManagement.GetJobTaskState((int)JobStateManagement.JOB_TASK_STATE.REJECTED);
+				subject.Job.TaskState = JobStateManagement.GetJobTaskState((int)JobStateManagement.TASK_STATE.ABORTED);
 				JobManager.SaveJob( subject.Job );
 				au.com.pelreza.mobile.codetablemanagement.Code code = WorkForce.BusinessLayer.Managers.CodeTableManager.GetCodeByName(CodeTableManager.DEFAULT_REJECT_JOB_CODE_NAME);
 				// If no default reject code exists, the job is rejected with an empty code guid.

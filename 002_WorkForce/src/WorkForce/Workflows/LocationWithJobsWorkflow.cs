@@ -277,10 +277,10 @@ namespace WorkForce.Workflows
 
 			switch( toStatus ) {
 				case StatefulLocationWithJobs.Status.ARRIVED:
-					if( l.state != JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.ABORTED ) ) {
+					if( l.TaskState != JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.ABORTED ) ) {
 
 						// The first arrival at any stop of a job starts that job.
-						if( JobStateManagement.GetJobStatus( JobStateManagement.JOB_STATUS.IN_PROGRESS ) != j.Status ) {
+						if( JobStateManagement.GetJobStatus( JobStateManagement.JOB_STATUS.STARTED ) != j.Status ) {
 							StartJob(j);
 						}
 
@@ -290,11 +290,11 @@ namespace WorkForce.Workflows
 					}
 					break;
 				case StatefulLocationWithJobs.Status.DEPARTED: {                       
-						if( l.state != JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.ABORTED ) ) {
+						if( l.TaskState != JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.ABORTED ) ) {
 
 							JobLocationsManager.UpdateJobLocationItemsToServer( j, l );
 							l.DepartTime = eventTime;
-							var taskState = JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.SUCCESS );
+							var taskState = JobStateManagement.GetJobTaskState( JobStateManagement.TASK_STATE.COMPLETED );
 							JobLocationsManager.UpdateJobLocationStatus( j, l, j.TaskState, taskState, l.status + " @" + l.name );
 							// The job is completed only when every one of its locations has
 							// reached a finished status.
@@ -332,7 +332,7 @@ namespace WorkForce.Workflows
 		/// </summary>
 		public void StartJob(Job job) {
 			if (JobStateManagement.GetJobStatus(
-				JobStateManagement.JOB_STATUS.PENDING) != job.Status) {
+				JobStateManagement.JOB_STATUS.ACCEPTED) != job.Status) {
 
 				AcceptJob(job);
 			}
@@ -340,7 +340,7 @@ namespace WorkForce.Workflows
 			job.TaskState = JobStateManagement.GetJobTaskState(
 				JobStateManagement.TASK_STATE.IN_PROGRESS);
 			job.Status = JobStateManagement.GetJobStatus(
-				JobStateManagement.JOB_STATUS.IN_PROGRESS);
+				JobStateManagement.JOB_STATUS.STARTED);
 
 			foreach (JobLocation location in job.Locations) {
 				// Locations that already have a status keep it; only empty ones are seeded with
@@ -348,10 +348,10 @@ namespace WorkForce.Workflows
 				if(string.IsNullOrEmpty(location.status)){
 					if (location.MyTaskType.Name == JobManager.PICKUP_JOB_NAME) {
 						location.status = JobStateManagement.GetPickupStatus (
-							JobStateManagement.PICKUP_STATUS.ARRIVED_PICKUP_TASK_PROGRESS);
+							JobStateManagement.PICKUP_STATUS.PICKUP_STARTED);
 					} else {
 						location.status = JobStateManagement.GetDeliveryStatus (
-							JobStateManagement.DELIVERY_STATUS.ARRIVED_DELIVERY_TASK_PROGRESS);
+							JobStateManagement.DELIVERY_STATUS.DELIVERY_STARTED);
 					}
 				}
 			}
@@ -366,23 +366,23 @@ namespace WorkForce.Workflows
 			return j.Locations.TrueForAll (delegate(JobLocation location) {
 				return (location.IsPickup()
 					&& JobStateManagement.GetPickupStatus (
-						JobStateManagement.PICKUP_STATUS.ARRIVED_PICKUP_TASK_SUCCESS
+						JobStateManagement.PICKUP_STATUS.DEPARTED_PICKUP
 					) == location.status )
 					|| JobStateManagement.GetPickupStatus (
-						JobStateManagement.PICKUP_STATUS.ARRIVED_PICKUP_TASK_ABORTED
+						JobStateManagement.PICKUP_STATUS.UNABLE_TO_PICKUP
 						) == location.status
 					|| JobStateManagement.GetPickupStatus (
-						JobStateManagement.PICKUP_STATUS.ARRIVED_BUT_UNABLE_TO_COMPLETE_PICKUP
+						JobStateManagement.PICKUP_STATUS.ARRIVED_BUT_UNABLE_TO_PICKUP
 						) == location.status
 					|| (location.IsDelivery()
 						&& JobStateManagement.GetDeliveryStatus (
-						JobStateManagement.DELIVERY_STATUS.ARRIVED_DELIVERY_TASK_SUCCESS
+						JobStateManagement.DELIVERY_STATUS.DEPARTED_DELIVERY
 						) == location.status )
 					|| JobStateManagement.GetDeliveryStatus (
-						JobStateManagement.DELIVERY_STATUS.ARRIVED_DELIVERY_TASK_ABORTED
+						JobStateManagement.DELIVERY_STATUS.UNABLE_TO_DELIVER
 						) == location.status
 					|| JobStateManagement.GetDeliveryStatus (
-						JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_COMPLETE_DELIVERY
+						JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER
 						) == location.status;
 			});
 		}
@@ -390,7 +390,7 @@ namespace WorkForce.Workflows
 
 		private void completeJob(Job j) {
 			j.TaskState = JobStateManagement.GetJobTaskState (
-				JobStateManagement.TASK_STATE.SUCCESS);
+				JobStateManagement.TASK_STATE.COMPLETED);
 			j.Status = JobStateManagement.GetJobStatus (
 				JobStateManagement.JOB_STATUS.COMPLETED);
 			JobManager.SaveJob(j);

@@ -1,10 +1,7 @@
 using System.Linq;
-using Rainbow.Framework;
-using Rainbow.ObjectFlow;
 using Rainbow.ObjectFlow.Helpers;
 using Rainbow.ObjectFlow.Stateful;
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.SharedCode;
 using WorkForce.WorkFlows.Validators;
 
 

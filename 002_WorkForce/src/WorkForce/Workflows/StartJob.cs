@@ -1,4 +1,3 @@
-using au.com.pelreza.mobile.services.obj;
 using Rainbow.ObjectFlow.Framework;
 using WorkForce.BusinessLayer.Managers;
 
@@ -12,7 +11,7 @@ namespace WorkForce.Workflows
 		public override StatefulJob Execute( StatefulJob data ) {
 					// Sets both the task state and the status to started. A job with no locations
 					// changes only these two fields.
-					data.Job.TaskState = JobStateManagement.GetJobTaskState((int)JobStateManagement.JOB_TASK_STATE.STARTED);
+					data.Job.TaskState = JobStateManagement.GetJobTaskState((int)JobStateManagement.TASK_STATE.IN_PROGRESS);
 					data.Job.Status = JobStateManagement.GetJobStatus((int)JobStateManagement.JOB_STATUS.STARTED);
 					foreach (au.com.pelreza.mobile.taskmanagement.JobLocation loc in data.Job.Locations)
 					{

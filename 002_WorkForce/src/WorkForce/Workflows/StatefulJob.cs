@@ -1,11 +1,7 @@
-using Rainbow.Framework;
-using Rainbow.ObjectFlow;
 using Rainbow.ObjectFlow.Stateful;
 
-using au.com.pelreza.mobile.util;
 using au.com.pelreza.mobile.taskmanagement;
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.SharedCode;
 using WorkForce.WorkFlows.Validators;
 
 namespace WorkForce.Workflows
@@ -44,7 +40,7 @@ namespace WorkForce.Workflows
 					}
 					else {
 						if (JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.UNABLE_TO_DELIVER) == location.status ||
-						    JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DELIVERED_DELIVERY) == location.status ||
+						    JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DEPARTED_DELIVERY) == location.status ||
 						    JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER) == location.status) {
 							return true;
 						}
@@ -69,7 +65,7 @@ namespace WorkForce.Workflows
 				}
 				else {
 					if (JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.UNABLE_TO_DELIVER) != location.status &&
-					    JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DELIVERED_DELIVERY) != location.status &&
+					    JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DEPARTED_DELIVERY) != location.status &&
 					    JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER) != location.status) {
 							return location;
 					}
@@ -107,7 +103,9 @@ namespace WorkForce.Workflows
 
 		public void SetStateId(object workflowId, object stateId)
 		{
-			this.JobStatus = (JobStateManagement.JOB_STATUS)stateId;
+			// At the workflow's end the state id is null and the job keeps its status.
+			if (stateId != null)
+				this.JobStatus = (JobStateManagement.JOB_STATUS)stateId;
 		}
 
 	}

@@ -1,12 +1,8 @@
 using System;
-using Rainbow.Framework;
-using Rainbow.ObjectFlow;
 using Rainbow.ObjectFlow.Stateful;
 
-using au.com.pelreza.mobile.util;
 using au.com.pelreza.mobile.taskmanagement;
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.SharedCode;
 using WorkForce.WorkFlows.Validators;
 
 namespace WorkForce.Workflows

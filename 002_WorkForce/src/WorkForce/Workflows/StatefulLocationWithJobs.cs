@@ -2,7 +2,6 @@ using System;
 using Rainbow.ObjectFlow.Stateful;
 using System.Linq;
 using au.com.pelreza.mobile.taskmanagement;
-using Rainbow.ObjectFlow.Core;
 using WorkForce.BusinessLayer;
 using WorkForce.BusinessLayer.Managers;
 

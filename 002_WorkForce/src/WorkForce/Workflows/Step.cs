@@ -1,13 +1,8 @@
 using System;
-using au.com.pelreza.mobile.util;
 using au.com.pelreza.mobile.taskmanagement;
 using WorkForce.BusinessLayer;
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.Viewmodels;
-using Rainbow.Framework;
-using Rainbow.ObjectFlow;
 using Rainbow.ObjectFlow.Stateful;
-using WorkForce.SharedCode;
 
 namespace WorkForce.Workflows
 {

@@ -67,8 +67,8 @@ namespace hessiancsharp.webserver
 		/// </summary>
 		protected override void ProcessRequest(HttpListenerContext ctx)                
 		{		
-			// Any failure, while parsing or inside the invoked method, ends as status 500 with an
-			// empty body.
+			// Any failure while reading the call or sending the reply ends as status 500 with an
+			// empty body; the skeleton answers a failing method with a fault.
 			try
 			{															
 				// *** Cache the context object for internal access
@@ -111,14 +111,24 @@ namespace hessiancsharp.webserver
 				// once the body starts.
 				ctx.Response.ContentLength64 = TotalBytes;				
 				ctx.Response.OutputStream.Write(buffer,0,TotalBytes);
+				ctx.Response.Close();
 			}
 			catch(Exception e)			
 			{				
 				// not much we can do sure we can tell somebody something didn't work!				
 				// You can of course invent a mechanism to indicate an error occurred
 				// you can do this at the Http or Service level
+				try
+				{
 				ctx.Response.StatusCode = 500;
 				ctx.Response.StatusDescription = e.Message;
+				ctx.Response.Close();
+				}
+				catch (Exception)
+				{
+					// The reply had already begun or the connection is gone: it can only be dropped.
+					ctx.Response.Abort();
+				}
 			}
 		}		
 	}

@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using au.com.pelreza.mobile.drivermanagement;
 using au.com.pelreza.mobile.vehiclemanagement;
-using au.com.pelreza.mobile.common;
 using au.com.pelreza.mobile.messagemanagement;
 using au.com.pelreza.mobile.geolocationmanagement;
-using au.com.pelreza.mobile.perfmanagement;
 using au.com.pelreza.mobile.codetablemanagement;
-using au.com.pelreza.mobile.job_management;
 using System.Security.Cryptography.X509Certificates;
 using System.Net;
 using Catnap;
-using Mivoza.Runtime.Utils;
 using Mivoza.Runtime.QueueManagement;
 using Mivoza.Runtime.Network;
 using Mivoza.Runtime.Logging;
@@ -19,13 +15,6 @@ using WorkForce.Services;
 using WorkForce.DataAccessLayer;
 using WorkForce.BusinessLayer;
 using au.com.pelreza.mobile.securitymanagement;
-
-// For Monodroid
-using Android.App;
-using Android.OS;
-using Android.Runtime;
-using Android.Widget;
-using Android.Net;
 
 
 namespace WorkForce.BusinessLayer.Managers

@@ -1,5 +1,4 @@
 using Catnap;
-using Mivoza.Runtime.Utils;
 using au.com.pelreza.mobile.codetablemanagement;
 using WorkForce.DataAccessLayer;
 using WorkForce.BusinessLayer.Managers;
@@ -9,7 +8,6 @@ using Mivoza.Runtime.QueueManagement;
 using Mivoza.Runtime.Network;
 using Mivoza.Runtime.Logging;
 
-using Android.Graphics;
 
 
 namespace WorkForce.BusinessLayer.Managers

@@ -14,9 +14,9 @@ namespace WorkForce.BusinessLayer.Managers
     static public class JobStateManagement
     {
         /// <summary>
-        /// Members are numbered from 0 in declaration order, so NEW is 0 and ORIGINAL_UNASSIGNED is
-        /// 12. Inserting or reordering a member renumbers every member after it and changes what an
-        /// existing int code means.
+        /// Members are numbered from 0 in declaration order, so NEW is 0, ORIGINAL_UNASSIGNED is
+        /// 12 and Empty_Task_State 16. Inserting or reordering a member renumbers every member
+        /// after it and changes what an existing int code means.
         /// </summary>
         public enum TASK_STATE
         {
@@ -92,12 +92,22 @@ namespace WorkForce.BusinessLayer.Managers
             /// Once a job has been unassigned the server will set it aside for manual re-allocation by the dispatcher.  
             /// The device will update the Job to this state in the local table which will then remove it from the job list.
             /// </summary>
-            ORIGINAL_UNASSIGNED
+            ORIGINAL_UNASSIGNED,
+
+            JOB_ROUTE_TO_NEXT_CUSTOMER,
+            Suspended,
+            Stopped,
+
+            /// <summary>
+            /// A task that has no state yet; its label is the empty text.
+            /// </summary>
+            Empty_Task_State
         }
 
         /// <summary>
         /// Values are explicit and do not follow declaration order: RECEIVED 0, ACCEPTED 1, STARTED
-        /// 2, COMPLETED 3, REJECTED 4, DRIVER_ACK_DISPATCH 5, DRIVER_ACK_UNALLOCATE 6, CONTINUED 7.
+        /// 2, COMPLETED 3, REJECTED 4, DRIVER_ACK_DISPATCH 5, DRIVER_ACK_UNALLOCATE 6, CONTINUED 7,
+        /// then ABORTED 8 to UNABLE_TO_START 13.
         /// A new member without its own value takes the previous member's value plus one. Added
         /// after REJECTED it would get 5 and share that code with DRIVER_ACK_DISPATCH.
         /// </summary>
@@ -159,11 +169,18 @@ namespace WorkForce.BusinessLayer.Managers
             /// Mapping is 2.2.1.1  2.2 Acknowledged_Unallocated >> 2.2.1.1 Acknowledged_Unallocated-Pending >> 2.2.1.1.1 Acknowledged_Unallocated-Finished.
             /// Linked to TaskState COMPLETED upon success, TaskState UNASSIGN_FAILED if 10 tries of unassigning.
             /// </summary>
-            DRIVER_ACK_UNALLOCATE = 6
+            DRIVER_ACK_UNALLOCATE = 6,
+
+            ABORTED = 8,
+            FINISHED_WITH_ERRORS = 9,
+            FINISHED_WITHOUT_ERRORS = 10,
+            UNACTIONED = 11,
+            UNABLE_TO_COMPLETE = 12,
+            UNABLE_TO_START = 13
         }
 
         /// <summary>
-        /// Numbered 0 to 4 in declaration order. PICKUP_UNACTIONED is also the result of parsing
+        /// Numbered 0 to 5 in declaration order. PICKUP_UNACTIONED is also the result of parsing
         /// any unrecognised string.
         /// </summary>
         public enum PICKUP_STATUS
@@ -172,11 +189,12 @@ namespace WorkForce.BusinessLayer.Managers
             DEPARTED_PICKUP,
             UNABLE_TO_PICKUP,
             ARRIVED_BUT_UNABLE_TO_PICKUP,
-            PICKUP_UNACTIONED
+            PICKUP_UNACTIONED,
+            PICKUP_STARTED
         }
 
         /// <summary>
-        /// Numbered 0 to 4 in declaration order. DELIVERY_UNACTIONED is also the result of parsing
+        /// Numbered 0 to 5 in declaration order. DELIVERY_UNACTIONED is also the result of parsing
         /// any unrecognised string.
         /// </summary>
         public enum DELIVERY_STATUS
@@ -185,11 +203,12 @@ namespace WorkForce.BusinessLayer.Managers
             DEPARTED_DELIVERY,
             UNABLE_TO_DELIVER,
             ARRIVED_BUT_UNABLE_TO_DELIVER,
-            DELIVERY_UNACTIONED
+            DELIVERY_UNACTIONED,
+            DELIVERY_STARTED
         }
 
         /// <summary>
-        /// Any int outside 0 to 12 returns "Unknown" rather than throwing. The labels must stay
+        /// Any int outside 0 to 16 returns "Unknown" rather than throwing. The labels must stay
         /// identical to the enum overload below.
         /// </summary>
         public static string GetJobTaskState(int taskState)
@@ -248,6 +267,22 @@ namespace WorkForce.BusinessLayer.Managers
 
                 case (int)TASK_STATE.ORIGINAL_UNASSIGNED:
                     stateString = "Original Unassigned";
+                    break;
+
+                case (int)TASK_STATE.JOB_ROUTE_TO_NEXT_CUSTOMER:
+                    stateString = "Job Route to Next Customer";
+                    break;
+
+                case (int)TASK_STATE.Suspended:
+                    stateString = "Suspended";
+                    break;
+
+                case (int)TASK_STATE.Stopped:
+                    stateString = "Stopped";
+                    break;
+
+                case (int)TASK_STATE.Empty_Task_State:
+                    stateString = string.Empty;
                     break;
             }
 
@@ -315,6 +350,22 @@ namespace WorkForce.BusinessLayer.Managers
                 case TASK_STATE.ORIGINAL_UNASSIGNED:
                     stateString = "Original Unassigned";
                     break;
+
+                case TASK_STATE.JOB_ROUTE_TO_NEXT_CUSTOMER:
+                    stateString = "Job Route to Next Customer";
+                    break;
+
+                case TASK_STATE.Suspended:
+                    stateString = "Suspended";
+                    break;
+
+                case TASK_STATE.Stopped:
+                    stateString = "Stopped";
+                    break;
+
+                case TASK_STATE.Empty_Task_State:
+                    stateString = string.Empty;
+                    break;
             }
 
             return stateString;
@@ -356,12 +407,30 @@ namespace WorkForce.BusinessLayer.Managers
             else if (status == "Driver Ack Unallocate")
                 return (int)JOB_STATUS.DRIVER_ACK_UNALLOCATE;
 
+            else if (status == "Aborted")
+                return (int)JOB_STATUS.ABORTED;
+
+            else if (status == "Finished With Errors")
+                return (int)JOB_STATUS.FINISHED_WITH_ERRORS;
+
+            else if (status == "Finished Without Errors")
+                return (int)JOB_STATUS.FINISHED_WITHOUT_ERRORS;
+
+            else if (status == "Unactioned")
+                return (int)JOB_STATUS.UNACTIONED;
+
+            else if (status == "Unable to Complete")
+                return (int)JOB_STATUS.UNABLE_TO_COMPLETE;
+
+            else if (status == "Unable to Start")
+                return (int)JOB_STATUS.UNABLE_TO_START;
+
             // -1 must be checked for before the result is cast to JOB_STATUS.
             return -1;
         }
 
         /// <summary>
-        /// Inverse of GetJobStatus(Job) for the eight defined codes. -1 and any other int give
+        /// Inverse of GetJobStatus(Job) for the fourteen defined codes. -1 and any other int give
         /// "Unknown".
         /// </summary>
         public static string GetJobStatus(int status)
@@ -400,6 +469,30 @@ namespace WorkForce.BusinessLayer.Managers
 
                 case (int)JOB_STATUS.DRIVER_ACK_UNALLOCATE:
                     statusString = "Driver Ack Unallocate";
+                    break;
+
+                case (int)JOB_STATUS.ABORTED:
+                    statusString = "Aborted";
+                    break;
+
+                case (int)JOB_STATUS.FINISHED_WITH_ERRORS:
+                    statusString = "Finished With Errors";
+                    break;
+
+                case (int)JOB_STATUS.FINISHED_WITHOUT_ERRORS:
+                    statusString = "Finished Without Errors";
+                    break;
+
+                case (int)JOB_STATUS.UNACTIONED:
+                    statusString = "Unactioned";
+                    break;
+
+                case (int)JOB_STATUS.UNABLE_TO_COMPLETE:
+                    statusString = "Unable to Complete";
+                    break;
+
+                case (int)JOB_STATUS.UNABLE_TO_START:
+                    statusString = "Unable to Start";
                     break;
             }
 
@@ -447,13 +540,37 @@ namespace WorkForce.BusinessLayer.Managers
                 case JOB_STATUS.DRIVER_ACK_UNALLOCATE:
                     statusString = "Driver Ack Unallocate";
                     break;
+
+                case JOB_STATUS.ABORTED:
+                    statusString = "Aborted";
+                    break;
+
+                case JOB_STATUS.FINISHED_WITH_ERRORS:
+                    statusString = "Finished With Errors";
+                    break;
+
+                case JOB_STATUS.FINISHED_WITHOUT_ERRORS:
+                    statusString = "Finished Without Errors";
+                    break;
+
+                case JOB_STATUS.UNACTIONED:
+                    statusString = "Unactioned";
+                    break;
+
+                case JOB_STATUS.UNABLE_TO_COMPLETE:
+                    statusString = "Unable to Complete";
+                    break;
+
+                case JOB_STATUS.UNABLE_TO_START:
+                    statusString = "Unable to Start";
+                    break;
             }
 
             return statusString;
         }
 
         /// <summary>
-        /// Any int outside 0 to 4 gives "Unknown", which GetPickupStatus(string) reads back as
+        /// Any int outside 0 to 5 gives "Unknown", which GetPickupStatus(string) reads back as
         /// PICKUP_UNACTIONED.
         /// </summary>
         public static string GetPickupStatus(int status)
@@ -480,6 +597,10 @@ namespace WorkForce.BusinessLayer.Managers
 
                 case (int)PICKUP_STATUS.PICKUP_UNACTIONED:
                     statusString = "Pickup Unactioned";
+                    break;
+
+                case (int)PICKUP_STATUS.PICKUP_STARTED:
+                    statusString = "Pickup Started";
                     break;
             }
 
@@ -511,6 +632,10 @@ namespace WorkForce.BusinessLayer.Managers
                 case PICKUP_STATUS.PICKUP_UNACTIONED:
                     statusString = "Pickup Unactioned";
                     break;
+
+                case PICKUP_STATUS.PICKUP_STARTED:
+                    statusString = "Pickup Started";
+                    break;
             }
 
             return statusString;
@@ -536,12 +661,15 @@ namespace WorkForce.BusinessLayer.Managers
             else if (status == "Arrived But Unable to Pickup")
                 return PICKUP_STATUS.ARRIVED_BUT_UNABLE_TO_PICKUP;
 
+            else if (status == "Pickup Started")
+                return PICKUP_STATUS.PICKUP_STARTED;
+
             else
                 return PICKUP_STATUS.PICKUP_UNACTIONED;
         }
 
         /// <summary>
-        /// Any int outside 0 to 4 gives "Unknown", which GetDeliveryStatus(string) reads back as
+        /// Any int outside 0 to 5 gives "Unknown", which GetDeliveryStatus(string) reads back as
         /// DELIVERY_UNACTIONED.
         /// </summary>
         public static string GetDeliveryStatus(int status)
@@ -568,6 +696,10 @@ namespace WorkForce.BusinessLayer.Managers
 
                 case (int)DELIVERY_STATUS.DELIVERY_UNACTIONED:
                     statusString = "Delivery Unactioned";
+                    break;
+
+                case (int)DELIVERY_STATUS.DELIVERY_STARTED:
+                    statusString = "Delivery Started";
                     break;
             }
 
@@ -599,6 +731,10 @@ namespace WorkForce.BusinessLayer.Managers
                 case DELIVERY_STATUS.DELIVERY_UNACTIONED:
                     statusString = "Delivery Unactioned";
                     break;
+
+                case DELIVERY_STATUS.DELIVERY_STARTED:
+                    statusString = "Delivery Started";
+                    break;
             }
 
             return statusString;
@@ -622,6 +758,9 @@ namespace WorkForce.BusinessLayer.Managers
 
             else if (status == "Arrived But Unable to Deliver")
                 return DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER;
+
+            else if (status == "Delivery Started")
+                return DELIVERY_STATUS.DELIVERY_STARTED;
 
             else
                 return DELIVERY_STATUS.DELIVERY_UNACTIONED;

@@ -9,7 +9,6 @@ using Mivoza.Runtime.Network;
 using Mivoza.Runtime.Logging;
 using WorkForce.Services;
 using WorkForce.BusinessLayer.Managers;
-using Mivoza.Runtime.Utils;
 
 namespace WorkForce.BusinessLayer.Managers
 {

@@ -1,6 +1,5 @@
 using WorkForce.BusinessLayer;
 using Mivoza.Runtime.Logging;
-using Mivoza.Mobile.Imaging;
 
 namespace WorkForce.Core.MT
 {

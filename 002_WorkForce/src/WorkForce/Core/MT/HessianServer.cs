@@ -1,4 +1,3 @@
-using Mivoza.Runtime.Helpers;
 using Mivoza.Runtime.Network;
 
 using WorkForce.DataAccessLayer;

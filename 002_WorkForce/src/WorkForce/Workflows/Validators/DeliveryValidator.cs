@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using WorkForce.SharedCode;
 using au.com.pelreza.mobile.taskmanagement;
 using WorkForce.BusinessLayer.Managers;
 using WorkForce.BusinessLayer;
@@ -63,7 +62,7 @@ namespace WorkForce.WorkFlows.Validators
 			}
 
 			if (location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER) || 
-			    location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DELIVERED_DELIVERY))
+			    location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DEPARTED_DELIVERY))
 			{
 				if (location.ReasonCodeGUID == null)
 				{

@@ -1,4 +1,3 @@
-using WorkForce.SharedCode;
 using au.com.pelreza.mobile.taskmanagement;
 using WorkForce.BusinessLayer.Managers;
 using WorkForce.BusinessLayer;
@@ -27,7 +26,7 @@ namespace WorkForce.WorkFlows.Validators
 			{
 				// An unactioned job with a non-empty task state falls through to the final return
 				// and also passes.
-				if (job.TaskState == JobStateManagement.GetJobTaskState((int)JobStateManagement.JOB_TASK_STATE.Empty_Task_State))
+				if (job.TaskState == JobStateManagement.GetJobTaskState((int)JobStateManagement.TASK_STATE.Empty_Task_State))
 				{
 					if (context.NextLocationIsPickup || context.NextLocationIsDelivery)
 					{

@@ -27,7 +27,7 @@ namespace WorkForce.WorkFlows.Validators
             var location = context.Location;
 
             // at-location
-            if (location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.INITIAL))
+            if (location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.PICKUP_UNACTIONED))
             {
                 // From the initial status the job must already be ACCEPTED, so items cannot be
                 // collected on a job that was never started.
@@ -43,7 +43,7 @@ namespace WorkForce.WorkFlows.Validators
                 }
             }
             // pickup-items
-            if (location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.AT_LOCATION))
+            if (location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.ARRIVED_PICKUP))
             {
                 // Don't need to check for items if arriving from the unable to pickup or arrived but unable to pickup state
                 if (context.NextPickupStepToTransitionTo == JobStateManagement.PICKUP_STATUS.ARRIVED_BUT_UNABLE_TO_PICKUP
@@ -84,7 +84,7 @@ namespace WorkForce.WorkFlows.Validators
                 return isValid;
             }
             // pickup-pods
-            if (location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.PICKED_UP))
+            if (location.status == JobStateManagement.GetPickupStatus((int)JobStateManagement.PICKUP_STATUS.DEPARTED_PICKUP))
             {
 
                 // Compares counts only, not which pod types were collected: two required types

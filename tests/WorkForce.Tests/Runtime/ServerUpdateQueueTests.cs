@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using Android.App;
+using Mivoza.Runtime.DataAccessLayer;
+using Mivoza.Runtime.DataLayer;
+using Mivoza.Runtime.Network;
+using Mivoza.Runtime.QueueManagement;
+using Xunit;
+
+namespace WorkForce.Tests.Runtime
+{
+	[Collection(SharedStatics.Name)]
+	public class ServerUpdateQueueTests : Sandbox
+	{
+		static readonly ConcurrentDictionary<string, int> calls = new ConcurrentDictionary<string, int>();
+		readonly TcpListener server = Listen();
+		readonly string queue = "queue-" + Guid.NewGuid().ToString("N");
+
+		/// <summary>Fails the given number of times, then succeeds.</summary>
+		public class FlakyTask : ServerUpdateQueue
+		{
+			public FlakyTask(string queueName, int failures, int maxSendAttempts, bool removeAfterRetries)
+				: base(queueName, failures, maxSendAttempts, removeAfterRetries)
+			{
+				QueueName = queueName;
+				MaxSendAttempts = maxSendAttempts;
+				RemoveAfterRetries = removeAfterRetries;
+			}
+
+			protected override bool Task()
+			{
+				return calls.AddOrUpdate(QueueName, 1, (key, n) => n + 1) > (int)Args[1];
+			}
+		}
+
+		public ServerUpdateQueueTests()
+		{
+			new DatabaseHelper(PathOf("Mivoza"), true);
+			NetworkUtility.Instance.Initialise(new Application(), UriOf(server));
+		}
+
+		bool Saved() { return ServerUpdateQueueRepository.Find().Any(r => r.QueueName == queue); }
+
+		static bool Eventually(Func<bool> condition)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!condition() && clock.ElapsedMilliseconds < 15000)
+				Thread.Sleep(100);
+			return condition();
+		}
+
+		[Fact]
+		public void TaskIsSavedRetriedWhileItFailsAndRemovedOnceItSucceeds()
+		{
+			new FlakyTask(queue, 1, -1, false).Enqueue();
+			Assert.True(Saved());
+
+			Assert.True(Eventually(() => !Saved()));
+			Assert.Equal(2, calls[queue]);
+			Assert.Equal(0, ServerUpdateQueue.GetQueueCount(queue));
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void TaskLeavesTheQueueAfterMaxSendAttemptsAndItsRecordOnlyWhenAsked(bool removeAfterRetries)
+		{
+			new FlakyTask(queue, 5, 2, removeAfterRetries).Enqueue();
+
+			Assert.True(Eventually(() => ServerUpdateQueue.GetQueueCount(queue) == 0));
+			Assert.Equal(2, calls[queue]);
+			Assert.Equal(!removeAfterRetries, Saved());
+		}
+
+		[Fact]
+		public void RecoverTasksReplaysSavedTasksOnceTheServerAnswers()
+		{
+			server.Stop();
+			new FlakyTask(queue, 0, -1, false).Enqueue();
+			Thread.Sleep(500);
+
+			ServerUpdateQueue.RecoverTasks();
+			Assert.Equal(1, ServerUpdateQueue.GetQueueCount(queue));
+			Assert.False(calls.ContainsKey(queue));
+
+			var again = Listen();
+			NetworkUtility.Instance.Initialise(new Application(), UriOf(again));
+			Assert.True(Eventually(() => !Saved()));
+			Assert.Equal(1, calls[queue]);
+			again.Stop();
+		}
+
+		public override void Dispose()
+		{
+			ServerUpdateQueue.RemoveProcessor(queue);
+			server.Stop();
+			base.Dispose();
+		}
+	}
+}
