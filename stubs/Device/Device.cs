@@ -78,7 +78,7 @@ namespace AndroidDevice
 			case "menu": Menu(rest); break;
 			case "press": Press(rest); break;
 			case "back": Phone.Back(); break;
-			case "scan": Phone.KeyMultiple(arg); break;
+			case "scan": Modeless(); Phone.KeyMultiple(rest); break;
 			case "gps": Gps(w.Skip(1).Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray()); break;
 			case "push": Push(w.Skip(1)); break;
 			case "sign": Sign(w.Skip(1)); break;
@@ -203,12 +203,14 @@ namespace AndroidDevice
 				return;
 			}
 			var lv = (ListView)list;
+			var rows = lv.LayoutRows();
+			if (n < 0 || n >= rows.Count)
+				throw new CommandException("There is no row " + n + " (" + rows.Count + " rows)");
 			if (inside == null) {
 				lv.PerformRowClick(n);
 				return;
 			}
-			var rows = lv.LayoutRows();
-			var target = n < rows.Count ? Visible(rows[n]).FirstOrDefault(v => Matches(v, inside)) : null;
+			var target = Visible(rows[n]).FirstOrDefault(v => Matches(v, inside));
 			if (target == null)
 				throw new CommandException("No '" + inside + "' in row " + n);
 			target.PerformClick();
@@ -221,8 +223,15 @@ namespace AndroidDevice
 				|| (i.Title != null && i.Title.StartsWith(name, StringComparison.OrdinalIgnoreCase));
 		}
 
+		static void Modeless()
+		{
+			if (Phone.Dialogs.Count > 0)
+				throw new CommandException("A dialog is open: press one of its buttons or back");
+		}
+
 		static void Menu(string name)
 		{
+			Modeless();
 			var top = Top;
 			if (name.Equals("up", StringComparison.OrdinalIgnoreCase) && top.ActionBar.HomeAsUp) {
 				top.PerformOptionsItemSelected(new Android.Views.MenuItem { ItemId = Android.Resource.Id.Home, IdName = "home", Title = "Up", IsVisible = true });

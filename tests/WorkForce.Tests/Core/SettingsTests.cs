@@ -15,7 +15,7 @@ namespace WorkForce.Tests.Core
 	public class SettingsTests : Sandbox
 	{
 		static ISharedPreferences Store {
-			get { return PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context); }
+			get { return PreferenceManager.GetDefaultSharedPreferences(global::Android.App.Application.Context); }
 		}
 
 		[Fact]

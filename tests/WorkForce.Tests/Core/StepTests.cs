@@ -53,6 +53,14 @@ namespace WorkForce.Tests.Core
 			step = new Step(screens);
 		}
 
+		/// <summary>Stops the processors of the queued updates.</summary>
+		public override void Dispose()
+		{
+			new Mivoza.Runtime.DataLayer.DatabaseHelper(PathOf("Mivoza"), true);
+			Mivoza.Runtime.QueueManagement.ServerUpdateQueue.RecoverTasks();
+			base.Dispose();
+		}
+
 		static JobLocation Stop(string kind, string status, string address = null)
 		{
 			var location = new JobLocation {

@@ -2,14 +2,24 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using Android.App;
+using Android.Preferences;
 using Mivoza.Runtime.Logging;
+using Mivoza.Runtime.Network;
 using Xunit;
+
+namespace System.Runtime.CompilerServices
+{
+	[AttributeUsage(AttributeTargets.Method)]
+	sealed class ModuleInitializerAttribute : Attribute { }
+}
 
 namespace WorkForce.Tests.Runtime
 {
 	/// <summary>
-	/// The runtime and data tests share process-wide statics (Log, UnitOfWork, RuntimeUnitOfWork,
-	/// NetworkUtility, the queue processors), so they run one at a time.
+	/// These tests share statics (Log, UnitOfWork, RuntimeUnitOfWork, NetworkUtility, queue
+	/// processors, ForcedConnected): one test at a time.
 	/// </summary>
 	[CollectionDefinition(Name, DisableParallelization = true)]
 	public class SharedStatics
@@ -18,26 +28,38 @@ namespace WorkForce.Tests.Runtime
 	}
 
 	/// <summary>
-	/// A temp folder per test. Mono reads HOME once when it starts, so the databases are given
-	/// absolute paths (DatabaseHelper combines them with the Personal folder, which keeps an
-	/// absolute path as is) and the log file, which Log puts in the home folder, is named by a
-	/// path that leads from there into one temp folder kept for test runs.
+	/// A temp folder per test; databases get absolute paths (Mono reads HOME only once).
 	/// </summary>
 	public abstract class Sandbox : IDisposable
 	{
-		static readonly object logLock = new object();
-		public static readonly string LogFolder = Path.Combine(Path.GetTempPath(), "workforce-tests-log");
-		protected readonly string Folder = Path.Combine(Path.GetTempPath(), "workforce-tests-" + Guid.NewGuid().ToString("N"));
+		/// <summary>Nothing answers: queued tasks stay offline.</summary>
+		public static readonly Uri Offline = new Uri("http://127.0.0.1:1/");
+		static readonly string RunFolder = Path.Combine(Path.GetTempPath(), "workforce-tests-" + Guid.NewGuid().ToString("N"));
+		protected readonly string Folder = Path.Combine(RunFolder, Guid.NewGuid().ToString("N"));
+
+		/// <summary>
+		/// Once, before any test: settings store and log file (named from home) go to this run's
+		/// folder, NetworkUtility to Offline; each queue processor holds a pool thread.
+		/// </summary>
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void SetUpStatics()
+		{
+			PreferenceManager.Folder = Path.Combine(RunFolder, "prefs");
+			string home = Environment.GetFolderPath(Environment.SpecialFolder.Personal).Trim('/');
+			string up = string.Concat(System.Linq.Enumerable.Repeat("../", home.Split('/').Length));
+			Directory.CreateDirectory(RunFolder);
+			Log.Initialise(null, null, null, up + RunFolder.TrimStart('/') + "/WorkForce.Tests");
+			NetworkUtility.Instance.Initialise(new Application(), Offline);
+			Configuration.Settings.Server = "http://127.0.0.1:1";
+			ThreadPool.SetMinThreads(32, 32);
+			EventHandler remove = (sender, e) => { try { Directory.Delete(RunFolder, true); } catch (IOException) { } };
+			AppDomain.CurrentDomain.DomainUnload += remove;
+			AppDomain.CurrentDomain.ProcessExit += remove;
+		}
 
 		protected Sandbox()
 		{
 			Directory.CreateDirectory(Folder);
-			lock (logLock) {
-				Directory.CreateDirectory(LogFolder);
-				string home = Environment.GetFolderPath(Environment.SpecialFolder.Personal).Trim('/');
-				string up = home.Length == 0 ? "" : string.Concat(System.Linq.Enumerable.Repeat("../", home.Split('/').Length));
-				Log.Initialise(null, null, null, up + LogFolder.TrimStart('/') + "/WorkForce.Tests");
-			}
 		}
 
 		protected string PathOf(string name) { return Path.Combine(Folder, name); }
@@ -57,7 +79,20 @@ namespace WorkForce.Tests.Runtime
 
 		public virtual void Dispose()
 		{
+			NetworkUtility.Instance.Initialise(new Application(), Offline);
 			try { Directory.Delete(Folder, true); } catch (IOException) { }
+		}
+	}
+
+	/// <summary>A fresh WorkForce database in the temp folder.</summary>
+	public abstract class DataSandbox : Sandbox
+	{
+		protected readonly string DatabasePath;
+
+		protected DataSandbox()
+		{
+			DatabasePath = PathOf("WorkForceAndroid");
+			new WorkForce.DataLayer.DatabaseHelper(DatabasePath, true);
 		}
 	}
 }

@@ -39,6 +39,11 @@ namespace Android.App
 		/// <summary>Turns the phone on: the calling thread becomes the UI thread, everything shown is cleared.</summary>
 		public static void Boot()
 		{
+			// The app parks endless loops (queues, clean-up) on pool threads; a phone never runs short
+			// of threads for the work behind them.
+			int workers, ports;
+			ThreadPool.GetMinThreads(out workers, out ports);
+			ThreadPool.SetMinThreads(Math.Max(workers, 64), Math.Max(ports, 64));
 			UiThread = Thread.CurrentThread;
 			lock (queue) queue.Clear();
 			Activities.Clear(); Dialogs.Clear(); Notifications.Clear(); Events.Clear();

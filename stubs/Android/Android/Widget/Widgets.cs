@@ -199,8 +199,6 @@ namespace Android.Widget
 		internal void PerformRowClick(int position)
 		{
 			var rows = LayoutRows();
-			if (position < 0 || position >= rows.Count)
-				throw new ArgumentException("There is no row " + position + " (" + rows.Count + " rows)");
 			if (adapter.IsEnabled(position))
 				rows[position].PerformClick();
 		}
