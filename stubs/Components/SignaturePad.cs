@@ -41,8 +41,6 @@ namespace SignaturePad
 				strokes.Add(p);
 		}
 
-		public void Clear() { strokes.Clear(); }
-
 		/// <summary>The strokes drawn on the pad's background; cropped to them when asked.</summary>
 		public Bitmap GetImage(bool shouldCrop = true)
 		{

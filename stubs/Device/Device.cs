@@ -60,7 +60,11 @@ namespace AndroidDevice
 						Phone.Events.Add("?? " + e.Message);
 					}
 				});
-			Phone.Settle(words.Count > 0 && words[0] == "wait" ? TimeSpan.FromSeconds(Double.Parse(words[1], CultureInfo.InvariantCulture)) : SettleLimit);
+			// "wait N": N seconds pass (the app's UI work and background tasks run meanwhile), then it settles.
+			if (words.Count > 1 && words[0] == "wait")
+				for (var until = DateTime.Now.AddSeconds(Double.Parse(words[1], CultureInfo.InvariantCulture)); DateTime.Now < until; )
+					Phone.Settle(until - DateTime.Now);
+			Phone.Settle(SettleLimit);
 			return Screen();
 		}
 
@@ -122,7 +126,7 @@ namespace AndroidDevice
 			if (v.Visibility != ViewStates.Visible)
 				yield break;
 			yield return v;
-			var children = v is AdapterView ? ((v as ListView) != null ? ((ListView)v).LayoutRows() : new List<View>()) : v.Children;
+			var children = v is ListView ? ((ListView)v).LayoutRows() : v is AdapterView ? new List<View>() : v.Children;
 			foreach (var c in children.ToList())
 				foreach (var d in Visible(c))
 					yield return d;
@@ -131,7 +135,7 @@ namespace AndroidDevice
 		/// <summary>The views that take input: those of the open dialog (it is modal), else the activity's.</summary>
 		static IEnumerable<View> ScreenViews()
 		{
-			var dialog = Phone.Dialogs.LastOrDefault();
+			var dialog = Phone.OpenDialogs.LastOrDefault();
 			if (dialog == null)
 				return Visible(Top.Decor);
 			if (dialog.ContentView == null)
@@ -225,7 +229,7 @@ namespace AndroidDevice
 
 		static void Modeless()
 		{
-			if (Phone.Dialogs.Count > 0)
+			if (Phone.OpenDialogs.Count > 0)
 				throw new CommandException("A dialog is open: press one of its buttons or back");
 		}
 
@@ -246,7 +250,7 @@ namespace AndroidDevice
 
 		static void Press(string name)
 		{
-			var dialog = Phone.Dialogs.LastOrDefault() as AlertDialog;
+			var dialog = Phone.OpenDialogs.LastOrDefault() as AlertDialog;
 			if (dialog != null) {
 				int i = dialog.Buttons.FindIndex(b => b.Key.Equals(name, StringComparison.OrdinalIgnoreCase));
 				if (i < 0)
@@ -341,7 +345,7 @@ namespace AndroidDevice
 					sb.AppendLine("menu: " + string.Join(" | ", items));
 				Views(sb, top.Decor, 0);
 			}
-			foreach (var d in Phone.Dialogs) {
+			foreach (var d in Phone.OpenDialogs) {
 				var alert = d as AlertDialog;
 				sb.AppendLine("dialog" + (d.Title != null ? " \"" + d.Title + "\"" : "") + (alert != null && alert.Message != null ? ": " + alert.Message.Replace("\r\n", " ").Replace("\n", " ") : ""));
 				if (d.ContentView != null)

@@ -1,4 +1,4 @@
-// The Device's console: starts the app on the phone stand-in and reads one command per line from
+// Stand-in for an Android phone (the Device), its console: starts the app on the phone stand-in and reads one command per line from
 // standard input, printing the screen after each. Options: --pref KEY=VALUE (stored before the app
 // starts, repeatable), --home DIR (the app's home/Personal folder: databases, preferences, pictures),
 // --wait SECONDS (how long a command may take to settle).

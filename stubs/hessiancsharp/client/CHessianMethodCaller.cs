@@ -44,6 +44,9 @@ namespace hessiancsharp.client
 			request.ServicePoint.Expect100Continue = false;
 			request.Timeout = TimeOut;
 			request.ReadWriteTimeout = TimeOut;
+			// One connection a call: under Mono a second call on a kept-alive connection to an
+			// HttpListener waits until it times out.
+			request.KeepAlive = false;
 			if (username != null)
 				request.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(username + ":" + password));
 			using (Stream requestStream = request.GetRequestStream())

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Android.App;
 using AndroidDevice;
 using WorkForce.Tests.Runtime;
@@ -11,33 +9,29 @@ using Xunit;
 namespace WorkForce.Tests.App
 {
 	/// <summary>
-	/// The app started on the Device as the README starts it, pointed at a server address on
-	/// 127.0.0.1 where nothing answers (no user is logged in, so no call is needed).
+	/// The app started on the Device as the README starts it, its server set to Sandbox.Offline
+	/// (no user is logged in, so nothing is called). The app re-points the shared statics (log,
+	/// network, databases), so they are set back after each test.
 	/// </summary>
 	[Collection(SharedStatics.Name)]
-	public class StartUpTests
+	public class StartUpTests : IDisposable
 	{
-		static string ClosedServer()
+		readonly Device device = new Device { SettleLimit = TimeSpan.FromSeconds(20) };
+
+		string Start()
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return "http://127.0.0.1:" + port;
+			return device.Start(new[] { new KeyValuePair<string, string>("SERVER_KEY", Sandbox.Offline.ToString().TrimEnd('/')) });
 		}
 
-		static Device StartDevice(out string screen)
+		public void Dispose()
 		{
-			var device = new Device { SettleLimit = TimeSpan.FromSeconds(20) };
-			screen = device.Start(new[] { new KeyValuePair<string, string>("SERVER_KEY", ClosedServer()) });
-			return device;
+			Sandbox.SetUpStatics();
 		}
 
 		[Fact]
 		public void SplashPassesToMasterWhichSendsAnUnauthenticatedUserToLogin()
 		{
-			string screen;
-			StartDevice(out screen);
+			string screen = Start();
 
 			Assert.StartsWith("== LoginActivity", screen);
 			Assert.Contains("#auth_login_username", screen);
@@ -47,16 +41,15 @@ namespace WorkForce.Tests.App
 		[Fact]
 		public void SettingsScreenOpensFromTheLoginMenuAndEditsTheServerAddress()
 		{
-			string screen;
-			var device = StartDevice(out screen);
+			Start();
 
 			Assert.StartsWith("== SettingsActivity", device.Run("menu Settings"));
 			device.Run("tap Server");
-			device.Run("type edit http://127.0.0.1:1");
-			screen = device.Run("press OK");
+			device.Run("type edit http://127.0.0.1:2");
+			string screen = device.Run("press OK");
 
-			Assert.Contains("#SERVER_KEY \"http://127.0.0.1:1\"", screen);
-			Assert.Equal("http://127.0.0.1:1", WorkForce.Configuration.Settings.Server);
+			Assert.Contains("#SERVER_KEY \"http://127.0.0.1:2\"", screen);
+			Assert.Equal("http://127.0.0.1:2", WorkForce.Configuration.Settings.Server);
 		}
 	}
 }

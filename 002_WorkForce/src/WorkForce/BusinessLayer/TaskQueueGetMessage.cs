@@ -27,6 +27,15 @@ namespace WorkForce.BusinessLayer
             RemoveAfterRetries = true;
         }
 
+        /// <summary>
+        /// The form RecoverTasks and Enqueue's read-back call with the stored arguments; done stays
+        /// null and is checked before use.
+        /// </summary>
+        public TaskQueueGetMessage(string messageGUID)
+            : this(messageGUID, null)
+        {
+        }
+
         protected override bool Task()
         {
             bool success = false;
@@ -47,7 +56,8 @@ namespace WorkForce.BusinessLayer
                     success = true;
                     // The callback runs only on success; a thrown exception skips it and the task
                     // is retried.
-                    done();
+                    if (done != null)
+                        done();
                 }
                 catch (Exception e)
                 {

@@ -32,16 +32,12 @@ namespace Android.App
 		public FragmentManager FragmentManager { get { return fragmentManager ?? (fragmentManager = new FragmentManager(this, null)); } }
 		public LayoutInflater LayoutInflater { get { return new LayoutInflater(this); } }
 		public MenuInflater MenuInflater { get { return new MenuInflater(); } }
-		public Application Application { get { return Phone.App; } }
 
 		protected internal virtual void OnCreate(Bundle savedInstanceState) { }
 		protected internal virtual void OnResume() { }
-		protected internal virtual void OnPause() { }
-		protected internal virtual void OnDestroy() { }
 		protected internal virtual void OnNewIntent(Intent intent) { }
 		protected internal virtual void OnSaveInstanceState(Bundle outState) { }
 		protected internal virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
-		protected internal virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 		public virtual bool OnCreateOptionsMenu(IMenu menu) { return true; }
 		public virtual bool OnPrepareOptionsMenu(IMenu menu) { return true; }
 		public virtual bool OnOptionsItemSelected(IMenuItem item) { return false; }
@@ -86,10 +82,8 @@ namespace Android.App
 		public void FinishActivity(int requestCode) { }
 		/// <summary>The menu is built afresh each time the Device shows it.</summary>
 		public void InvalidateOptionsMenu() { }
-		public void StartActivityForResult(Intent intent, int requestCode) { Phone.StartActivity(this, intent, requestCode, null); }
 
 		internal void DoNewIntent(Intent intent) { OnNewIntent(intent); }
-		internal void DoActivityResult(int requestCode, Result resultCode, Intent data) { OnActivityResult(requestCode, resultCode, data); }
 
 		internal void PerformCreate()
 		{
@@ -112,13 +106,11 @@ namespace Android.App
 				return;
 			IsResumed = false;
 			FragmentManager.SetHostState(2);
-			OnPause();
 		}
 
 		internal void PerformDestroy()
 		{
 			FragmentManager.SetHostState(0);
-			OnDestroy();
 		}
 
 		/// <summary>The options menu as the action bar shows it: the activity's items, then those of the visible fragments.</summary>

@@ -13,8 +13,18 @@ namespace Android.App
 		public Context Context { get; private set; }
 		internal string Title;
 		internal View ContentView;
+		/// <summary>The activity whose window the dialog belongs to: the one on top when it was shown.</summary>
+		internal Activity Owner;
 		public void SetTitle(string title) { Title = title; }
-		public void Show() { if (!Phone.Dialogs.Contains(this)) Phone.Dialogs.Add(this); }
+
+		public void Show()
+		{
+			if (Phone.Dialogs.Contains(this))
+				return;
+			Owner = Phone.Top;
+			Phone.Dialogs.Add(this);
+		}
+
 		public void Dismiss() { Phone.Dialogs.Remove(this); }
 		internal virtual void Cancel() { Dismiss(); }
 	}

@@ -11,7 +11,7 @@ using Android.Widget;
 
 namespace Android.App
 {
-	public enum FragmentTransit { None = 0, FragmentOpen = 4097, FragmentClose = 8194 }
+	public enum FragmentTransit { None = 0, FragmentOpen = 4097 }
 
 	public class Fragment : Java.Lang.Object
 	{
@@ -29,7 +29,6 @@ namespace Android.App
 		public View View { get; private set; }
 		public bool HasOptionsMenu { get; set; }
 		public bool RetainInstance { get; set; }
-		public bool IsHidden { get { return Hidden; } }
 		public bool IsVisible { get { return Added && !Hidden && View != null && View.Visibility == ViewStates.Visible; } }
 		public FragmentManager ChildFragmentManager { get { return childManager ?? (childManager = new FragmentManager(null, this)); } }
 
@@ -44,7 +43,6 @@ namespace Android.App
 		public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
 		public virtual void OnResume() { }
 		public virtual void OnPause() { }
-		public virtual void OnDestroy() { }
 		public virtual void OnDetach() { }
 		public virtual void OnHiddenChanged(bool hidden) { }
 		public virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
@@ -85,7 +83,6 @@ namespace Android.App
 					View = null;
 					DestroyView();
 				} else {
-					OnDestroy();
 					OnDetach();
 				}
 				State--;
@@ -230,7 +227,7 @@ namespace Android.App
 			Phone.Post(() => ExecutePendingTransactions());
 		}
 
-		public bool ExecutePendingTransactions()
+		internal bool ExecutePendingTransactions()
 		{
 			bool any = pending.Count > 0;
 			while (pending.Count > 0) {

@@ -30,7 +30,6 @@ namespace Android.App
 			}
 		}
 
-		public void Cancel(int id) { lock (Phone.Notifications) Phone.Notifications.RemoveAll(n => n.Key == id); }
 		public void CancelAll() { lock (Phone.Notifications) Phone.Notifications.Clear(); }
 	}
 

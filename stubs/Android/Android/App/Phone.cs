@@ -26,6 +26,8 @@ namespace Android.App
 		/// <summary>Lines telling what happened outside the app (URLs opened, camera, crashes).</summary>
 		public static readonly List<string> Events = new List<string>();
 		public static PopupMenu Popup { get; set; }
+		/// <summary>The dialogs of the activity on top, the last one in front.</summary>
+		public static List<Dialog> OpenDialogs { get { var top = Top; return Dialogs.Where(d => d.Owner == top).ToList(); } }
 		public static string Hud { get; set; }
 		public static DateTime HudUntil { get; set; }
 		public static Activity Top { get { return Activities.LastOrDefault(a => !a.IsFinishing); } }
@@ -155,7 +157,7 @@ namespace Android.App
 		internal static void StartActivity(Context from, Intent intent, int requestCode, Fragment resultFragment)
 		{
 			if (intent.Component == null) {
-				Outside(intent, requestCode, resultFragment, from);
+				Outside(intent, requestCode, resultFragment);
 				return;
 			}
 			Post(() => Launch(intent));
@@ -178,6 +180,7 @@ namespace Android.App
 			var top = Top;
 			if (top != null)
 				top.PerformPause();
+			Popup = null;
 			var activity = (Activity)Activator.CreateInstance(intent.Component);
 			activity.Intent = intent;
 			activity.Title = attr != null && attr.Label != null ? attr.Label : intent.Component.Name;
@@ -211,10 +214,11 @@ namespace Android.App
 			activity.PerformPause();
 			activity.PerformDestroy();
 			Activities.Remove(activity);
+			Dialogs.RemoveAll(d => d.Owner == activity);
 		}
 
 		/// <summary>Intents for other apps: the camera writes a blank picture, anything else is shown as opened.</summary>
-		static void Outside(Intent intent, int requestCode, Fragment resultFragment, Context from)
+		static void Outside(Intent intent, int requestCode, Fragment resultFragment)
 		{
 			if (intent.Action == Android.Provider.MediaStore.ActionImageCapture) {
 				var uri = intent.GetExtra(Android.Provider.MediaStore.ExtraOutput) as Android.Net.Uri;
@@ -229,12 +233,8 @@ namespace Android.App
 					}
 					Events.Add("camera: picture taken to " + uri.Path);
 				}
-				Post(() => {
-					if (resultFragment != null)
-						resultFragment.OnActivityResult(requestCode, Result.Ok, null);
-					else if (from is Activity)
-						((Activity)from).DoActivityResult(requestCode, Result.Ok, null);
-				});
+				if (resultFragment != null)
+					Post(() => resultFragment.OnActivityResult(requestCode, Result.Ok, null));
 				return;
 			}
 			if (intent.Action == Intent.ActionMain && intent.Categories.Contains(Intent.CategoryHome))
@@ -258,8 +258,9 @@ namespace Android.App
 				Popup = null;
 				return;
 			}
-			if (Dialogs.Count > 0) {
-				Dialogs[Dialogs.Count - 1].Cancel();
+			var dialogs = OpenDialogs;
+			if (dialogs.Count > 0) {
+				dialogs[dialogs.Count - 1].Cancel();
 				return;
 			}
 			var top = Top;

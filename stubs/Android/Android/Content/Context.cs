@@ -60,7 +60,7 @@ namespace Android.Content
 	}
 
 	[Flags]
-	public enum ActivityFlags { NewTask = 0x10000000, ClearWhenTaskReset = 0x80000, ClearTop = 0x4000000 }
+	public enum ActivityFlags { NewTask = 0x10000000, ClearWhenTaskReset = 0x80000 }
 
 	public class DialogClickEventArgs : EventArgs
 	{

@@ -26,16 +26,12 @@ namespace Android.Graphics
 		public Bitmap(System.Drawing.Bitmap image) { Image = image; }
 		/// <summary>The picture itself, for the components that draw into it.</summary>
 		public System.Drawing.Bitmap Image { get; private set; }
-		public int Width { get { return Image.Width; } }
-		public int Height { get { return Image.Height; } }
 
 		public bool Compress(CompressFormat format, int quality, Stream stream)
 		{
 			Image.Save(stream, format == CompressFormat.Png ? System.Drawing.Imaging.ImageFormat.Png : System.Drawing.Imaging.ImageFormat.Jpeg);
 			return true;
 		}
-
-		public override void Dispose() { Image.Dispose(); }
 
 		public enum CompressFormat { Jpeg = 0, Png = 1 }
 	}

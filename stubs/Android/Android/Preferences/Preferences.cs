@@ -83,7 +83,6 @@ namespace Android.Preferences
 	{
 		public Preference(Context context) { Context = context; }
 		public Preference(Context context, Android.Util.IAttributeSet attrs) : this(context) { }
-		public Preference(Context context, Android.Util.IAttributeSet attrs, int defStyle) : this(context) { }
 
 		public Context Context { get; private set; }
 		public string Key { get; set; }

@@ -113,8 +113,6 @@ namespace Android.Views
 		readonly Context context;
 		public LayoutInflater(Context context) { this.context = context; }
 
-		public View Inflate(int resource, ViewGroup root) { return Inflate(resource, root, root != null); }
-
 		/// <summary>Builds the view tree of the app's layout file for this id.</summary>
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
 		{

@@ -242,6 +242,8 @@ namespace WorkForce.BusinessLayer.Managers
                     myToken.IsAuthenticated = token.IsAuthenticated;
                     myToken.DriverGUID = token.DriverGUID;
                     myToken.VehicleName = token.VehicleName;
+                    if (token.IsAuthenticated)
+                        myToken.Password = token.Password;
                     uow.Session.SaveOrUpdate(myToken);
                 }
                 else
