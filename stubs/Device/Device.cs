@@ -76,7 +76,8 @@ namespace AndroidDevice
 			string arg = w.Count > 1 ? w[1] : null, rest = string.Join(" ", w.Skip(1));
 			switch (w[0]) {
 			case "tap": Tap(rest); break;
-			case "type": Field(arg).Text = string.Join(" ", w.Skip(2)); break;
+			// Key input hides the field's error, as Android's TextView does.
+			case "type": { var f = Field(arg); f.Text = string.Join(" ", w.Skip(2)); f.Error = null; } break;
 			case "enter": Enter(Field(arg)); break;
 			case "row": Row(int.Parse(arg), w.Count > 2 ? w[2] : null); break;
 			case "menu": Menu(rest); break;

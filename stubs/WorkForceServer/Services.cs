@@ -146,12 +146,11 @@ namespace WorkForceServer
 			}
 		}
 
-		/// <summary>The phone's queue sends the message GUID first (TaskQueueAcknowledgeMessage), so either argument may name it.</summary>
 		public bool AcknowledgeDriverMessage(string deviceId, string messageGUID)
 		{
 			lock (Data)
 			{
-				Message m = Data.Messages.Find(x => x.MessageGUID == messageGUID) ?? Data.Messages.Find(x => x.MessageGUID == deviceId);
+				Message m = Data.Messages.Find(x => x.MessageGUID == messageGUID);
 				if (m != null)
 					m.RespondedTo = true;
 				return Log("AcknowledgeDriverMessage", deviceId + ", " + messageGUID, m != null);

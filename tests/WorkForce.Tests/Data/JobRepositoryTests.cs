@@ -125,8 +125,8 @@ namespace WorkForce.Tests.Data
 			Assert.Empty(JobLocationRepository.GetJobLocations());
 			Assert.Empty(JobItemRepository.GetJobItems());
 			Assert.Empty(PODRepository.Find());
-			Assert.Empty(CustomerRepository.Find());
-			Assert.Null(JobItemRepository.GetItemTypeByMivozaID(601));
+			Assert.Single(CustomerRepository.Find());
+			Assert.NotNull(JobItemRepository.GetItemTypeByMivozaID(601));
 		}
 	}
 }

@@ -9,6 +9,9 @@ using Mivoza.Runtime.Logging;
 using Mivoza.Runtime.Network;
 using Xunit;
 
+// Device starts re-point the Hessian wrappers' static settings: no two collections at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace System.Runtime.CompilerServices
 {
 	[AttributeUsage(AttributeTargets.Method)]

@@ -89,8 +89,7 @@ namespace WorkForce.Tests.Server
 			Assert.Equal("Unable to Deliver", tasks.GetJob(1002).Locations[0].status);
 
 			var messages = new HessianMessageWrapper();
-			// The app's queue passes the message GUID first (TaskQueueAcknowledgeMessage).
-			Assert.True(messages.AcknowledgeDriverMessage("M-0001", "Dev123"));
+			Assert.True(messages.AcknowledgeDriverMessage("Dev123", "M-0001"));
 			Assert.DoesNotContain("M-0001", messages.GetDriverMessages(Smith).Select(m => m.MessageGUID));
 		}
 	}

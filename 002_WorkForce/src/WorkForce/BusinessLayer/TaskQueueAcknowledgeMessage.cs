@@ -39,7 +39,7 @@ namespace WorkForce.BusinessLayer
 					Log.LogInfo("Executing TaskQueueAcknowledgeMessage using queue" + QueueName);
 
 					// Uses the message wrapper, not the task wrapper used by the job classes.
-					success = new HessianMessageWrapper().AcknowledgeDriverMessage(Args[0] as string, Args[1] as string);
+					success = new HessianMessageWrapper().AcknowledgeDriverMessage(Args[1] as string, Args[0] as string);
 
 					if (success)
 					{

@@ -18,7 +18,7 @@ namespace  WorkForce.BusinessLayer {
 		/// <param name="mivoZaJobLocationId">JobLocation ID.</param>
 		/// <param name="value">Attribute value.</param>
 		/// <param name="queueName">queue name</param>
-		public TaskQueueUpdateJobLocationAttributeValue(int mivoZaJobLocationId, JobLocationAttributeValue value, string queueName) : base(new object[] { mivoZaJobLocationId, value }) {
+		public TaskQueueUpdateJobLocationAttributeValue(int mivoZaJobLocationId, JobLocationAttributeValue value, string queueName) : base(new object[] { mivoZaJobLocationId, value, queueName }) {
 			// A null or empty queueName falls back to "mivoZaJobLocationId-{id}", which matches
 			// the bulk location queue; any other name puts this update on a separate queue.
 			QueueName = String.IsNullOrEmpty(queueName) ? "mivoZaJobLocationId-" + mivoZaJobLocationId : queueName;

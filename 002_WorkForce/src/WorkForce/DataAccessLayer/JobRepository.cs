@@ -378,34 +378,8 @@ namespace WorkForce.DataAccessLayer
 		{
 			using (IUnitOfWork context = UnitOfWork.Start ())
 			{
-				// This requires MyCustomer and MyAssignee to be non-null. Otherwise a
-				// NullReferenceException is thrown before anything is deleted.
-				context.Session.Delete<Customer>(job.MyCustomer.CustomerId);
-				context.Session.Delete<Assignee>(job.MyAssignee.AssigneeId);
-
-				foreach (JobLocation jobLocation in job.Locations)
-				{
-					foreach (JobLocationAttributeValue jobLocationAttributeValue in jobLocation.AttributeValues) 
-					{
-						// Shared definitions and types are deleted along with the job, so other
-						// jobs that reference them lose those rows too.
-						context.Session.Delete<AttributeDefinition>(jobLocationAttributeValue.MyAttributeDefinition);
-					}
-					foreach (JobItem item in jobLocation.Items)
-					{
-						context.Session.Delete<ItemType>(item.MyItemType);
-						foreach (JobItemAttributeValue value in item.AttributeValues) {
-							context.Session.Delete<AttributeDefinition>(value.MyAttributeDefinition);
-						}
-					}
-					foreach (POD pod in jobLocation.Pods) {
-						context.Session.Delete<PodType>(pod.PodType);
-						foreach (PODAttributeValue podAttr in pod.AttributeValues) {
-							context.Session.Delete<AttributeDefinition>(podAttr.MyAttributeDefinition);		
-						}
-					}
-				}
-				// The job row is deleted last, after its dependent rows.
+				// Only the job goes, its locations, items, values and PODs with it (cascaded): the
+				// customer, assignee, definitions and types it points at are shared with other jobs.
 				context.Session.Delete<Job>(job.JobId);
 			}
 		}
