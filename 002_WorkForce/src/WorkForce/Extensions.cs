@@ -274,6 +274,8 @@ namespace WorkForce {
 							},
 							Value = value
 						};
+						if (jobItem.AttributeValues == null)
+							jobItem.AttributeValues = new System.Collections.Generic.List<JobItemAttributeValue>();
 						jobItem.AttributeValues.Add(jav2);
 					}
 				}

@@ -5,7 +5,10 @@ using au.com.pelreza.mobile.attributemanagement;
 using au.com.pelreza.mobile.devicemanagement;
 using au.com.pelreza.mobile.drivermanagement;
 using au.com.pelreza.mobile.taskmanagement;
+using au.com.pelreza.mobile.securitymanagement;
 using au.com.pelreza.mobile.vehiclemanagement;
+using WorkForce.BusinessLayer;
+using WorkForce.BusinessLayer.Managers;
 using WorkForce.DataAccessLayer;
 using WorkForce.Tests.Runtime;
 using Xunit;
@@ -127,6 +130,34 @@ namespace WorkForce.Tests.Data
 			Assert.Empty(PODRepository.Find());
 			Assert.Single(CustomerRepository.Find());
 			Assert.NotNull(JobItemRepository.GetItemTypeByMivozaID(601));
+		}
+
+		[Fact]
+		public void TheDriversStopsAtOnePlaceAndOtherTimesAreListedApart()
+		{
+			assignee.MyDriver.DriverGUID = "kim-guid";
+			JobRepository.Save(NewJob(8, "Assigned"));
+			var later = NewJob(9, "Assigned");
+			later.Locations[0].ArriveTime = later.Locations[0].ArriveTime.AddHours(2);
+			JobRepository.Save(later);
+			AuthenticationManager.current = new Authentication { DriverGUID = "kim-guid" };
+
+			var stops = JobManager.GetLocationsWithJobs().Select(s => s.Location.ArriveTime).ToList();
+			AuthenticationManager.current = null;
+
+			Assert.Equal(new[] { new DateTime(2026, 5, 4, 5, 2, 1), new DateTime(2026, 5, 4, 3, 2, 1) }, stops);
+		}
+
+		[Fact]
+		public void ItemValuesAClearedFieldIsRefusedAndABarcodeIsSetOnAnItemWithNoValues()
+		{
+			var pattern = new AttributeDefinition { InputRegex = "^[0-9]+$" };
+			Assert.False(JobItemsManager.Update(new JobItemAttributeValue { MyAttributeDefinition = pattern }));
+
+			var item = new JobItem { AttributeValues = null, MyItemType = new ItemType { AttributeDefinitions = new List<ItemTypeAttributeDefinition> {
+				new ItemTypeAttributeDefinition { Guid = "code", DataTypeGuid = AttributeManager.TYPEGUID_Barcode } } } };
+			item.SetBarcode("9300000030059");
+			Assert.Equal("9300000030059", item.GetBarCode());
 		}
 	}
 }

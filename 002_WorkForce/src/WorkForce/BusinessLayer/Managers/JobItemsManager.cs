@@ -45,7 +45,7 @@ namespace WorkForce.BusinessLayer.Managers
 			{
 				// Matching is case-insensitive and unanchored, so the pattern only has to match
 				// somewhere in the value unless it contains its own ^ and $.
-				Match match = Regex.Match(jobItemAttributeValue.Value, jobItemAttributeValue.MyAttributeDefinition.InputRegex, RegexOptions.IgnoreCase);
+				Match match = Regex.Match(jobItemAttributeValue.Value ?? string.Empty, jobItemAttributeValue.MyAttributeDefinition.InputRegex, RegexOptions.IgnoreCase);
 
 				if (!match.Success)
 				{

@@ -163,13 +163,14 @@ namespace WorkForce.BusinessLayer.Managers
         }
 
         /// <summary>
-        /// Groups stops from every job into one entry per location. A stop joins an existing group
+        /// Groups stops from every job into entries per location. A stop joins an existing group
         /// only when the comparer matches and the arrive time is equal. The first stop in a group
         /// becomes its representative location.
         /// </summary>
         public static IEnumerable<LocationWithJobs> GetLocationsWithJobs()
         {
             Dictionary<JobLocation, LocationWithJobs> locations = new Dictionary<JobLocation, LocationWithJobs>(new LocationComparer());
+            List<LocationWithJobs> groups = new List<LocationWithJobs>();
 
             if (AuthenticationManager.current == null)
             {
@@ -202,9 +203,8 @@ namespace WorkForce.BusinessLayer.Managers
                 {
                     foreach (JobLocation location in job.Locations)
                     {
-                        // Only the first group for a location is ever found by key. If a new group
-                        // is needed for a matching key, the Add call below throws, and the catch
-                        // returns an empty result.
+                        // Only the latest group for a location is found by key. A new group for a
+                        // matching key takes its place there, and every group is kept in the result.
                         if (locations.ContainsKey(location) && locations[location].Location.ArriveTime == location.ArriveTime)
                         {
                             // Don't group locations if due date Different
@@ -216,7 +216,8 @@ namespace WorkForce.BusinessLayer.Managers
                         }
                         LocationWithJobs locationWithJobs = new LocationWithJobs(location);
                         locationWithJobs.Add(location, job);
-                        locations.Add(location, locationWithJobs);
+                        locations[location] = locationWithJobs;
+                        groups.Add(locationWithJobs);
                     }
 
                 }
@@ -225,9 +226,10 @@ namespace WorkForce.BusinessLayer.Managers
             {
                 Log.LogErrorStr("Failed to Get Locations with Jobs from the database", e);
                 locations = new Dictionary<JobLocation, LocationWithJobs>();
+                groups.Clear();
             }
 
-            return locations.Values;
+            return groups;
         }
 
         /// <summary>
@@ -349,7 +351,7 @@ namespace WorkForce.BusinessLayer.Managers
                 // Runs only when a non-empty regex is defined, and the match ignores case. The
                 // pattern is not anchored, so a match on any part of the value passes unless the
                 // pattern itself uses ^ and $.
-                Match match = Regex.Match(attributeValue.Value, attributeValue.MyAttributeDefinition.InputRegex, RegexOptions.IgnoreCase);
+                Match match = Regex.Match(attributeValue.Value ?? string.Empty, attributeValue.MyAttributeDefinition.InputRegex, RegexOptions.IgnoreCase);
                 if (!match.Success)
                 {                    
                     return false;
