@@ -193,6 +193,18 @@ namespace WorkForce.Tests.Core
 		}
 
 		[Fact]
+		public void ADeliveredStopNeedsNoReasonToGoOnAndItsJobCompletes()
+		{
+			var stop = Stop(JobManager.DELIVERY_JOB_NAME, Delivery(JSM.DELIVERY_STATUS.DEPARTED_DELIVERY));
+			var job = NewJob(JSM.GetJobStatus(JSM.JOB_STATUS.STARTED), stop);
+			DeliverAll(stop);
+
+			step.TransitionToDelivery(job, stop, JSM.DELIVERY_STATUS.DELIVERY_STARTED);
+
+			Assert.Equal("Completed", Stored(job));
+		}
+
+		[Fact]
 		public void APickupStopIsArrivedAndDepartedOrArrivedButUnable()
 		{
 			var first = Stop(JobManager.PICKUP_JOB_NAME, Pickup(JSM.PICKUP_STATUS.PICKUP_UNACTIONED));
@@ -243,6 +255,22 @@ namespace WorkForce.Tests.Core
 			Assert.Equal(new[] { "Arrive", "Alert All Items have NOT been Delivered", "POD", "JobList" }, screens.Shown);
 			Assert.Equal(Delivery(JSM.DELIVERY_STATUS.DEPARTED_DELIVERY), stopA.status);
 			Assert.Equal(new[] { "Completed", "Completed" }, new[] { Stored(jobA), Stored(jobB) });
+		}
+
+		[Fact]
+		public void AStopTakenBackToUnactionedCanGoBackAgain()
+		{
+			var stopA = Stop(JobManager.DELIVERY_JOB_NAME, Delivery(JSM.DELIVERY_STATUS.DELIVERY_UNACTIONED));
+			var jobA = NewJob(JSM.GetJobStatus(JSM.JOB_STATUS.RECEIVED), stopA);
+			var stop = new LocationWithJobs(stopA);
+			stop.Add(stopA, jobA);
+
+			step.TransitionTo(stop, StatefulLocationWithJobs.Status.REQUESTED_TO_UNABLE_TO_COMPLETE);
+			step.GoBack(stop);
+			// Back again from unactioned goes on as a start with no request does.
+			step.GoBack(stop);
+
+			Assert.Equal(new[] { "UnableToComplete", "Back", "Arrive" }, screens.Shown);
 		}
 
 		[Fact]

@@ -44,7 +44,7 @@ namespace WorkForce.Workflows
 
 			// Leaving UNACTIONED goes to the unable-to-complete branch only when "next" asks for
 			// it; otherwise the flow falls through to arrived.
-			wf.When ((c, x) => (x != null && (StatefulLocationWithJobs.Status)x ["next"] == StatefulLocationWithJobs.Status.REQUESTED_TO_UNABLE_TO_COMPLETE)).BranchTo (requestUnableToComplete);
+			wf.When ((c, x) => (x != null && x.ContainsKey ("next") && (StatefulLocationWithJobs.Status)x ["next"] == StatefulLocationWithJobs.Status.REQUESTED_TO_UNABLE_TO_COMPLETE)).BranchTo (requestUnableToComplete);
 
 			wf.Define(arrived).Do(c => {
 				

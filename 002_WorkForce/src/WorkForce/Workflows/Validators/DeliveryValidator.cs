@@ -61,8 +61,7 @@ namespace WorkForce.WorkFlows.Validators
 				return true;
 			}
 
-			if (location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER) || 
-			    location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.DEPARTED_DELIVERY))
+			if (location.status == JobStateManagement.GetDeliveryStatus((int)JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER))
 			{
 				if (location.ReasonCodeGUID == null)
 				{
