@@ -75,6 +75,8 @@ namespace WorkForce.Tests.Hessian
 				new MobileWebPosition { latitude = "-33.9", speed = "12" } });
 			Assert.True(new HessianGeoLocationWrapper().ReportGeoPositions("d1", "127.0.0.1", positions));
 			AssertDeepEqual(positions, server.StoredPositions, "positions");
+			// The event time's string form keeps its date.
+			Assert.Equal(at, new MobileWebPosition { eventTimeStr = new MobileWebPosition { eventTime = at }.eventTimeStr }.eventTime);
 		}
 
 		[Fact]

@@ -45,12 +45,12 @@ namespace WorkForce.Managers
 
         public static void AddLocationForBatchProcessing(string driverGUID, string deviceIP, MobileWebPosition webPosition)
         {
-            positions.Add(webPosition);
-
-            if (positions.Count >= BatchSize)
+            // Dont let any other thread process the list
+            lock (positions)
             {
-                // Dont let any other thread process the list
-                lock (positions)
+                positions.Add(webPosition);
+
+                if (positions.Count >= BatchSize)
                 {
                     ReportLocations(driverGUID, deviceIP, new MobileWebPositionCollection(positions.ToArray()));
                     positions.Clear();

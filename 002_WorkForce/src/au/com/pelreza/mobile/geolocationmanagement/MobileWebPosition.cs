@@ -60,7 +60,7 @@ namespace au.com.pelreza.mobile.geolocationmanagement
 		}
 		//MivoZa returns this field as a string when calling the webservice, thus we need to map it as a string
 		public string eventTimeStr{
-			get{ return this.EventTime.ToShortTimeString(); }
+			get{ return this.EventTime.ToString("s"); }
 			set{ this.EventTime = DateTime.Parse(value); }
 		}
 	}
