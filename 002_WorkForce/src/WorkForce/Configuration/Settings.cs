@@ -136,7 +136,7 @@ namespace WorkForce.Configuration {
         /// <summary>
         /// Default date format for the <see cref="JobDueDateFormat"/>
         /// </summary>
-        private static readonly string JobDueDateFormatDefault = "dd/MM/yyyy hh:mm";
+        private static readonly string JobDueDateFormatDefault = "dd/MM/yyyy HH:mm";
 
 		#endregion
 

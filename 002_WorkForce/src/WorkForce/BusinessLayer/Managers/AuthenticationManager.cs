@@ -185,8 +185,8 @@ namespace WorkForce.BusinessLayer.Managers
                         current.isAuthenticated = false;
                     }
 
-                    AuthenticationRepository.Save(auth);
-                    return auth;
+                    AuthenticationRepository.Save(current);
+                    return current;
                 }
                 else
                 {
