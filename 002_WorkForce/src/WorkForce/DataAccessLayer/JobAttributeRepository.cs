@@ -73,7 +73,7 @@ namespace WorkForce.DataAccessLayer
 			using (var session = UnitOfWork.Start ())
 			{
 				// Removes the definition with its value; the two are treated as owned one-to-one.
-				session.Session.Delete <AttributeDefinition> (value.MyAttributeDefinition);
+				session.Session.Delete <AttributeDefinition> (value.MyAttributeDefinition.AttributeDefinitionId);
 				session.Session.Delete <JobAttributeValue> (value.JobAttributeValueId);
 			}
 		}

@@ -53,7 +53,7 @@ namespace WorkForce.DataAccessLayer
 		{
 			using (var session = UnitOfWork.Start ())
 			{
-				session.Session.Delete <AttributeDefinition> (value.MyAttributeDefinition);
+				session.Session.Delete <AttributeDefinition> (value.MyAttributeDefinition.AttributeDefinitionId);
 				session.Session.Delete <JobItemAttributeValue> (value.JobItemAttributeValueId);
 			}
 		}

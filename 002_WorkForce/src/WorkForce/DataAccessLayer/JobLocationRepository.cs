@@ -65,7 +65,7 @@ namespace WorkForce.DataAccessLayer
             {
                foreach (JobItem item in location.Items)
                {
-                   uow.Session.Delete<ItemType>(item.MyItemType);
+                   uow.Session.Delete<ItemType>(item.MyItemType.ItemTypeId);
                }
                uow.Session.Delete<JobLocation>(location.JobLocationId);
             }

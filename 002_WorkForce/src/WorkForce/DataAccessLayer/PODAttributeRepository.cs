@@ -58,7 +58,7 @@ namespace WorkForce.DataAccessLayer
 			{
 				// Each value owns its definition, so deleting the value removes the definition
 				// too; a definition shared with other values would vanish for them as well.
-				session.Session.Delete <AttributeDefinition> (value.MyAttributeDefinition);
+				session.Session.Delete <AttributeDefinition> (value.MyAttributeDefinition.AttributeDefinitionId);
 				session.Session.Delete <PODAttributeValue> (value.PodAttributeValueId);
 			}
 		}

@@ -80,9 +80,9 @@ namespace WorkForce.DataAccessLayer
 				//delete associated pod attributes
 				foreach (au.com.pelreza.mobile.attributemanagement.PODAttributeValue value in pod.AttributeValues)
 				{
-					// Deleting by the definition object here, while PodType and POD are deleted by
-					// id, means each attribute's definition row goes with the POD.
-					session.Session.Delete <au.com.pelreza.mobile.attributemanagement.AttributeDefinition> (value.MyAttributeDefinition);
+					// Each attribute's definition row goes with the POD, deleted by id like PodType
+					// and POD.
+					session.Session.Delete <au.com.pelreza.mobile.attributemanagement.AttributeDefinition> (value.MyAttributeDefinition.AttributeDefinitionId);
 				}
 
 				session.Session.Delete <PodType> (pod.PodType.PodTypeId);
