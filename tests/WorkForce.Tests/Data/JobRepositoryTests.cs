@@ -90,9 +90,9 @@ namespace WorkForce.Tests.Data
 		}
 
 		[Fact]
-		public void ServerJobsAlreadyStoredOnlyTakeTheNewAssigneeName()
+		public void ServerJobsAlreadyStoredOnlyTakeTheNewAssignee()
 		{
-			JobRepository.Save(new List<Job> { NewJob(7, "Assigned") });
+			JobRepository.Save(new List<Job> { NewJob(7, "Assigned"), NewJob(8, "Assigned") });
 			var resent = NewJob(7, "Completed");
 			resent.MyAssignee = new Assignee { AssigneeName = "van 2" };
 
@@ -102,6 +102,8 @@ namespace WorkForce.Tests.Data
 			Assert.Equal("van 2", stored.MyAssignee.AssigneeName);
 			Assert.Equal("Assigned", stored.Status);
 			Assert.Single(JobRepository.GetRejectedJobs().Concat(JobRepository.GetDriverJobs("van 2").Values));
+			// The other job of the old assignee stays his.
+			Assert.Equal(new[] { 8 }, JobRepository.GetDriverJobs("van 1").Values.Select(j => j.MivoZaJobId));
 		}
 
 		[Fact]

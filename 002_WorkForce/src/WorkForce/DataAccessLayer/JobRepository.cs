@@ -326,7 +326,7 @@ namespace WorkForce.DataAccessLayer
 			foreach (Job job in jobs) {
 				try {
 					// A job is matched to a stored one by server id. New jobs are saved in full.
-					// For an existing job only a changed assignee name is written back, and other
+					// For an existing job only a change of assignee is written back, and other
 					// server changes are ignored.
 					Job existingJob = GetJobByMivozaID (job.MivoZaJobId);
 					if (existingJob == null) {
@@ -334,7 +334,8 @@ namespace WorkForce.DataAccessLayer
 					} else {
 						//Check for Driver changes
 						if (existingJob.MyAssignee.AssigneeName != job.MyAssignee.AssigneeName) {
-							existingJob.MyAssignee.AssigneeName = job.MyAssignee.AssigneeName;
+							// The job takes the server's assignee: the stored one is shared with other jobs.
+							existingJob.MyAssignee = job.MyAssignee;
 							//going for safety for now. lazy populate of one object without keeping track will it update the next loop iteration.
 							Save (existingJob);
 						}
