@@ -23,17 +23,32 @@ namespace WorkForce.Tests.Data
 		}
 
 		[Fact]
-		public void VersionZeroDatabaseIsUpgradedToTheCurrentSchema()
+		public void NewDatabaseRecordsTheCurrentVersion()
+		{
+			Assert.Equal(1L, UserVersion());
+			new DatabaseHelper(PathOf("New"), false);
+			Assert.Equal(1L, UserVersion());
+		}
+
+		static object UserVersion()
 		{
 			using (var uow = UnitOfWork.Start())
-				uow.Session.ExecuteNonQuery(new DbCommandSpec().SetCommandText("DROP TABLE KeyValues"));
+				return uow.Session.ExecuteScalar(new DbCommandSpec().SetCommandText("PRAGMA user_version"));
+		}
+
+		[Fact]
+		public void VersionZeroDatabaseIsUpgradedToTheCurrentSchema()
+		{
+			// As a version 0 database was left: no KeyValues table, upgrade not run.
+			using (var uow = UnitOfWork.Start())
+				foreach (string sql in new[] { "DROP TABLE KeyValues", "DELETE FROM db_migrations WHERE Name = 'UpgradeDatabase0To1_Sqlite'", "PRAGMA user_version = 0" })
+					uow.Session.ExecuteNonQuery(new DbCommandSpec().SetCommandText(sql));
 
 			new DatabaseHelper(DatabasePath, false);
 
 			KeyValueRepository.Save(new KeyValue { Key = "Stop", Value = "2" });
 			Assert.Equal("2", KeyValueRepository.GetByKey("Stop").Value);
-			using (var uow = UnitOfWork.Start())
-				Assert.Equal(1L, uow.Session.ExecuteScalar(new DbCommandSpec().SetCommandText("PRAGMA user_version")));
+			Assert.Equal(1L, UserVersion());
 		}
 	}
 }

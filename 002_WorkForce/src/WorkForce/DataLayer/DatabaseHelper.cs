@@ -39,6 +39,7 @@ namespace WorkForce.DataLayer
 				// configure must run before buildDatabase because it also initialises UnitOfWork,
 				// which later calls depend on.
 				buildDatabase(configure(dbPath), buildSchema());
+				this.CheckVersion();
 			}
 			else
 			{
@@ -54,6 +55,7 @@ namespace WorkForce.DataLayer
 				{
 					// Create database and all needed migration scripts
 					buildDatabase(configure(dbPath), buildSchema());
+					this.CheckVersion();
 				}
 			}
 		}

@@ -6,8 +6,8 @@ namespace WorkForce.DataLayer
 	/// <summary>
 	/// Brings a version 0 database to version 1: it adds the KeyValues table, where the app keeps
 	/// its state (the current job, location, item and stop order). DatabaseHelper also runs this
-	/// on the second start of a database built by CreateSchema_Sqlite, which never sets a
-	/// version; there the table is already present and is left as it is.
+	/// right after CreateSchema_Sqlite builds a database, which sets no version; there the table
+	/// is already present and is left as it is.
 	/// </summary>
 	public class UpgradeDatabase0To1_Sqlite : BaseMigration
 	{
