@@ -24,8 +24,7 @@ namespace au.com.pelreza.mobile.messagemanagement
 			this.subject = subject;
 			this.message = message;
 			this.messageGUID = messageGUID;
-			// new DateTime() is DateTime.MinValue, not the current time.
-			this.created = new DateTime();
+			this.created = DateTime.Now;
 			this.respondedTo = false;
 		}
 
