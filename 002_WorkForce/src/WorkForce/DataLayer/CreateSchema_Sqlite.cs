@@ -76,7 +76,7 @@ namespace WorkForce.DataLayer
 			"Guid VARCHAR, " +
 			"Tag VARCHAR,  " +
 			"CodeTables_id INTEGER NOT NULL, " +
-			"FOREIGN KEY(CodeTables_id) REFERENCES JobItems(CodeTablesId)" +
+			"FOREIGN KEY(CodeTables_id) REFERENCES CodeTables(CodeTablesId)" +
 			")",
 			//==========================CODETABLES====================================
 			"CREATE TABLE CodeTables " +
