@@ -22,6 +22,7 @@ namespace WorkForce.Tests.Hessian
 		public Job StoredJob;
 		public MobileWebPositionCollection StoredPositions;
 		public string Authorization;
+		readonly Barrier together = new Barrier(2);
 
 		public DispatchServer()
 		{
@@ -38,6 +39,13 @@ namespace WorkForce.Tests.Hessian
 		}
 
 		// MobileTaskManagementService, as the dispatch server answers it
+
+		/// <summary>Waits for a second caller, then answers the Authorization of its own request.</summary>
+		public string WhoCalls()
+		{
+			together.SignalAndWait(5000);
+			return Context.Request.Headers["Authorization"];
+		}
 
 		public bool UpdateJob(Job job)
 		{

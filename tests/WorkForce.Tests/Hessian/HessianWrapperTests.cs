@@ -5,11 +5,13 @@ using System.Diagnostics;
 using System.Net;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using au.com.pelreza.mobile.attributemanagement;
 using au.com.pelreza.mobile.drivermanagement;
 using au.com.pelreza.mobile.geolocationmanagement;
 using au.com.pelreza.mobile.messagemanagement;
 using au.com.pelreza.mobile.taskmanagement;
+using hessiancsharp.client;
 using hessiancsharp.io;
 using WorkForce.Services;
 using Xunit;
@@ -92,6 +94,19 @@ namespace WorkForce.Tests.Hessian
 			var unread = Assert.Throws<CHessianException>(() => tasks.RemoveItem(5, new JobItem()));
 			Assert.Contains("500", unread.Message);
 			Assert.True(watch.ElapsedMilliseconds < 10000);
+		}
+
+		[Fact]
+		public void TwoCallsAtOnceEachSeeTheirOwnRequest()
+		{
+			MethodInfo whoCalls = typeof(DispatchServer).GetMethod("WhoCalls");
+			Func<string, Task<object>> call = user => Task.Run(() =>
+				new CHessianMethodCaller(new CHessianProxyFactory(), new Uri(server.Url + "/mobile-tasks"), user, "pw").DoHessianMethodCall(new object[0], whoCalls));
+
+			Task<object> ann = call("ann"), bob = call("bob");
+
+			Assert.Equal("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("ann:pw")), ann.Result);
+			Assert.Equal("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("bob:pw")), bob.Result);
 		}
 
 		[Fact]

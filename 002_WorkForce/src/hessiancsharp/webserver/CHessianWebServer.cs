@@ -28,8 +28,9 @@ namespace hessiancsharp.webserver
 		/// </summary>
 		protected CHessianSkeleton m_objectSkeleton = null;
 		
-		// context information
-		private HttpListenerContext context;
+		// context information: one per pool thread, as each request runs on its own
+		[ThreadStatic]
+		private static HttpListenerContext context;
 
 		public CHessianWebServer()
 		{		
@@ -46,8 +47,8 @@ namespace hessiancsharp.webserver
 		/// </summary>
 		protected HttpListenerContext Context 
 		{
-			// Holds whichever request was cached last; it is overwritten at the start of every
-			// ProcessRequest call.
+			// Holds the request of the calling thread; ProcessRequest sets it at its start, on the
+			// thread that then invokes the service method.
 			get { return context; }
 		}
 
@@ -72,7 +73,7 @@ namespace hessiancsharp.webserver
 			try
 			{															
 				// *** Cache the context object for internal access
-				this.context = ctx;			
+				context = ctx;			
 				
 				// *** Read the incoming HTTP request from the Request Input Stream		   
 				Stream inputStream = ctx.Request.InputStream;                        
