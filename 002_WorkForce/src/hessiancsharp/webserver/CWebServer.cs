@@ -51,7 +51,8 @@ namespace hessiancsharp.webserver
         }
 
         /// <summary>
-        /// Closing ends the pending wait, and the callback then finds Listener null and returns.
+        /// Closing ends the pending wait, and the callback then finds Listener null, or its
+        /// listener closed, and returns.
         /// </summary>
         public void Stop()
         {
@@ -69,11 +70,31 @@ namespace hessiancsharp.webserver
             if (this.Listener == null)
                 return;
 
-            // Get out the context object
-            HttpListenerContext context = Listener.EndGetContext(result);
+            // The listener this wait was begun on: Stop may clear the field at any moment.
+            HttpListener listener = (HttpListener)result.AsyncState;
+            HttpListenerContext context = null;
+            try
+            {
+                // Get out the context object
+                context = listener.EndGetContext(result);
+            }
+            catch (Exception)
+            {
+                // Stop closed the listener, or this request failed on its way in.
+            }
 
-            // To avoid deadlocks we should do our work in the thread from the pool
-            Listener.BeginGetContext(new AsyncCallback(WebRequestCallback), Listener);
+            try
+            {
+                // To avoid deadlocks we should do our work in the thread from the pool
+                listener.BeginGetContext(new AsyncCallback(WebRequestCallback), listener);
+            }
+            catch (Exception)
+            {
+                // Stop closed the listener: there is no next request to wait for.
+            }
+
+            if (context == null)
+                return;
 
             // Subscribers run first, on the same pool thread as ProcessRequest.
             if (ReceiveWebRequest != null)
