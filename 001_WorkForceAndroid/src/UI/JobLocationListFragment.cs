@@ -222,7 +222,7 @@ namespace WorkForce.Android.UI
 
                                 string addr = null;
                                 // Coordinates are preferred. If either one is missing, the address
-                                // is used instead, with spaces replaced by '+'. For example "1
+                                // is used instead, URL-encoded with spaces as '+'. For example "1
                                 // Main St" in suburb "Town" with postcode "3000" becomes
                                 // "1+Main+St+Town+3000".
                                 if (location.latitude == null || location.longitude == null)
@@ -237,7 +237,7 @@ namespace WorkForce.Android.UI
                                         addr = location.address1 + " " + location.suburb + " " + location.postcode;
                                     }
 
-                                    addr = addr.Replace(" ", "+");
+                                    addr = System.Net.WebUtility.UrlEncode(addr);
                                 } else
                                 {
                                     // Gives "lat,long" as the destination, for example

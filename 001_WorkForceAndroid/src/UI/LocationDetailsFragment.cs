@@ -189,8 +189,8 @@ namespace WorkForce.Android.UI
 
 				// build the destination string. Use lat/lon if available otherwise use the address
 				String destination = null;
-				// Coordinates are used only when both are present. Otherwise address parts are
-				// joined with '+', e.g. "1 Main St" "Town" "3000" becomes 1+Main+St+Town+3000.
+				// Coordinates are used only when both are present. Otherwise the joined address parts
+				// are URL-encoded, e.g. "1 Main St" "Town" "3000" becomes 1+Main+St+Town+3000.
 				if (mLocation.latitude == null || mLocation.longitude == null) {
 					if (mLocation.address2 != null && mLocation.address2.Length > 0) {
 						destination = mLocation.address1 + " " + mLocation.address2 + " " + mLocation.suburb + " "
@@ -198,7 +198,7 @@ namespace WorkForce.Android.UI
 					} else {
 						destination = mLocation.address1 + " " + mLocation.suburb + " " + mLocation.postcode;
 					}
-					destination = destination.Replace (" ", "+");
+					destination = System.Net.WebUtility.UrlEncode (destination);
 				} else {
 					destination = mLocation.latitude + "," + mLocation.longitude;
 				}

@@ -52,9 +52,9 @@ namespace WorkForce.Android.UI
         {
           addr = mLocation.address1 + " " + mLocation.suburb + " " + mLocation.postcode;
         }
-        // Spaces become '+' for the query string, so "1 Main St Town 3000" becomes
-        // "1+Main+St+Town+3000". Other characters are not escaped.
-        addr = addr.Replace( " ", "+" );
+        // URL-encoded for the query string, spaces as '+', so "1 Main St Town 3000" becomes
+        // "1+Main+St+Town+3000".
+        addr = System.Net.WebUtility.UrlEncode( addr );
       }
 
       // With no location, the URL has an empty destination.
