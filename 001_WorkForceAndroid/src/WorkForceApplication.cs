@@ -155,6 +155,7 @@ namespace WorkForce.Android
 			{
 				Console.WriteLine( ex );
 				Mivoza.Runtime.Logging.Log.LogError( ex );
+				throw;
 			}
 
 		}
