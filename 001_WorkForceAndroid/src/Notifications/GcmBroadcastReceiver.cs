@@ -122,8 +122,8 @@ namespace WorkForce.Android.Notifications
 				.SetContentTitle( title )
 				.SetNumber( id )
 				.SetSmallIcon( Resource.Drawable.action_sent)
-				.SetFullScreenIntent( PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.UpdateCurrent), true )
-				.SetContentIntent( PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.UpdateCurrent ) )
+				.SetFullScreenIntent( PendingIntent.GetActivity(this, id, intent, PendingIntentFlags.UpdateCurrent), true )
+				.SetContentIntent( PendingIntent.GetActivity(this, id, intent, PendingIntentFlags.UpdateCurrent ) )
 				.SetContentText( desc );
 			
 			builder.SetDefaults( (int)( NotificationDefaults.Vibrate | NotificationDefaults.Sound ) );
