@@ -54,9 +54,7 @@ namespace WorkForce.Android
 
 		public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
-			// This calls OnCreate again rather than a view-creation base method, so OnCreate's
-			// base logic runs twice per view creation.
-			base.OnCreate (savedInstanceState);		
+			base.OnCreateView (inflater, container, savedInstanceState);
 
 			View v = inflater.Inflate (Resource.Layout.signature, container, false);
 
