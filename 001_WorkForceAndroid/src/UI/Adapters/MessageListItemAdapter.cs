@@ -107,14 +107,14 @@ namespace WorkForce.Android.UI.Adapters
 		}
 
 		/// <summary>
-		/// Both branches return the same drawable, so the icon does not vary with RespondedTo.
+		/// An open envelope for a message responded to, a closed one otherwise.
 		/// </summary>
 		private int selectStatusIcon(Message message)
 		{
 			if (message.RespondedTo) {
 				return Resource.Drawable.icon_envelopeopen;
 			} else
-				return Resource.Drawable.icon_envelopeopen;
+				return Resource.Drawable.email;
 		}
 	}
 }
