@@ -15,13 +15,13 @@ namespace WorkForce.BusinessLayer.Managers
             // Matching ignores case, so "TRUE" passes the boolean pattern.
             if (attributeValue.MyAttributeDefinition.InputRegex != null && attributeValue.MyAttributeDefinition.InputRegex.Length > 0)
             {
-                System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(attributeValue.Value, attributeValue.MyAttributeDefinition.InputRegex, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(attributeValue.Value ?? string.Empty, attributeValue.MyAttributeDefinition.InputRegex, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 if (!m.Success)
                     return false;
             }
             // Empty values are rejected after matching, so a pattern that accepts empty still
             // cannot store one.
-            if (attributeValue.Value.Length > 0)
+            if (!string.IsNullOrEmpty(attributeValue.Value))
             {
                 CustomerAttributeRepository.Save(attributeValue);
                 Customer customer = DataAccessLayer.CustomerRepository.GetCustomerForCustomerValueAttributeId(attributeValue.CustomerAttributeValueId);
