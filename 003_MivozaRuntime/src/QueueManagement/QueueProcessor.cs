@@ -40,6 +40,8 @@ namespace Mivoza.Runtime.QueueManagement
         
         public void StartProcessing()
         {
+            // Set again here so a restart after PauseProcessing or StopProcessing runs the loop.
+            this.ProcessQueue = true;
         	// Queue it up
             ThreadPool.QueueUserWorkItem(this.ProcessingLoop, this.ProcessQueue);
         }
@@ -69,7 +71,7 @@ namespace Mivoza.Runtime.QueueManagement
                 _queueNotifier.WaitOne();
 
                 // TryPeek leaves the item in the queue, so the loop only moves on if Process
-                // removes it.
+                // removes it, or throws and the entry is taken off below.
                 while (ProcessQueue == true && queue.TryPeek(out QueueEntry))
                 {
                     // A null entry throws here, outside the try, and ends the thread.
@@ -83,6 +85,10 @@ namespace Mivoza.Runtime.QueueManagement
                     catch(Exception ex)
                     {
                         Log.LogErrorStr("Error processing queue", ex);
+                        // The failed entry leaves the queue so it is not peeked and run again at once.
+                        T failed;
+                        if (queue.TryPeek(out failed) && Equals(failed, QueueEntry))
+                            queue.TryDequeue(out failed);
                     }
                 }
 
@@ -132,7 +138,14 @@ namespace Mivoza.Runtime.QueueManagement
 
         private void ProcessCallBack(Object qEntry)
         {
-        	Process((T) qEntry);
+            try
+            {
+                Process((T) qEntry);
+            }
+            catch (Exception ex)
+            {
+                Log.LogErrorStr("Error processing entry immediately", ex);
+            }
         }
             	
         public virtual void Process(T QueueEntry)

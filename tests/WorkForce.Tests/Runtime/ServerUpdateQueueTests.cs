@@ -94,6 +94,62 @@ namespace WorkForce.Tests.Runtime
 			again.Stop();
 		}
 
+		/// <summary>Records each entry and takes it off the queue; an entry starting "bad" throws first.</summary>
+		public class Recorder : QueueProcessor<string>
+		{
+			public readonly BlockingCollection<string> Seen = new BlockingCollection<string>();
+
+			public Recorder() : base(new ConcurrentQueue<string>()) { }
+
+			public override void Process(string entry)
+			{
+				Seen.Add(entry);
+				if (entry.StartsWith("bad"))
+					throw new InvalidOperationException(entry);
+				queue.TryDequeue(out entry);
+			}
+
+			public string Next()
+			{
+				string entry;
+				return Seen.TryTake(out entry, 5000) ? entry : null;
+			}
+		}
+
+		[Fact]
+		public void ProcessorRunsEntriesAgainWhenStartedAfterAPauseOrAStop()
+		{
+			var processor = new Recorder();
+			processor.StartProcessing();
+			foreach (Action halt in new Action[] { processor.PauseProcessing, processor.StopProcessing })
+			{
+				halt();
+				// Lets the old loop leave before the restart.
+				Thread.Sleep(200);
+				processor.StartProcessing();
+				processor.EnqueueAndSignal(halt.Method.Name);
+				Assert.Equal(halt.Method.Name, processor.Next());
+			}
+			processor.StopProcessing();
+		}
+
+		[Fact]
+		public void AnEntryWhoseProcessThrowsIsLoggedAndTheQueueMovesOn()
+		{
+			var processor = new Recorder();
+			processor.StartProcessing();
+			processor.EnqueueAndSignal("bad entry");
+			processor.EnqueueAndSignal("good entry");
+			Assert.Equal("bad entry", processor.Next());
+			Assert.Equal("good entry", processor.Next());
+
+			// Run at once on a pool thread, a failing entry is logged too.
+			string tag = "bad " + Guid.NewGuid().ToString("N");
+			processor.ProcessImmediately(tag);
+			Assert.True(Eventually(() => LogEntryRepository.Find().Any(r => r.LogMessage.Contains(tag))));
+			processor.StopProcessing();
+		}
+
 		public override void Dispose()
 		{
 			ServerUpdateQueue.RemoveProcessor(queue);
