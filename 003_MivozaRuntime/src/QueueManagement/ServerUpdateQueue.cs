@@ -33,8 +33,8 @@ namespace Mivoza.Runtime.QueueManagement
         private int recordId;
 
         /// <summary>
-        /// Guards database saves and deletes, recovery and the removal of idle processors, so they
-        /// never run at the same time.
+        /// Guards database saves and deletes, recovery, the adding of tasks to processors and the
+        /// removal of idle processors, so they never run at the same time.
         /// </summary>
         private static object lockObject = new object();
 
@@ -183,29 +183,34 @@ namespace Mivoza.Runtime.QueueManagement
                 QueueName = SYSTEM;
             }
 
-            //? Ensure a processor exists for this queue and that it's running!!
-            if (!_queueProcessors.TryGetValue(QueueName, out proc))
+            // Held from the lookup to the enqueue, so no other thread creates a second processor
+            // for this name or removes this one as idle before the task is in it.
+            lock (lockObject)
             {
-                Log.LogInfo("Creating Queue " + QueueName + " and starting processing for type " + this.GetType());
-                var queue = new ConcurrentQueue<TaskDelegate>();
-                proc = new TaskQueueProcessor(queue);
-                proc.StartProcessing();
-                _queueProcessors.TryAdd(QueueName, proc);
-            }
-            else
-                Log.LogInfo(string.Format("Using existing Queue {0} for type {1}", QueueName, this.GetType()));
+                //? Ensure a processor exists for this queue and that it's running!!
+                if (!_queueProcessors.TryGetValue(QueueName, out proc))
+                {
+                    Log.LogInfo("Creating Queue " + QueueName + " and starting processing for type " + this.GetType());
+                    var queue = new ConcurrentQueue<TaskDelegate>();
+                    proc = new TaskQueueProcessor(queue);
+                    proc.StartProcessing();
+                    _queueProcessors.TryAdd(QueueName, proc);
+                }
+                else
+                    Log.LogInfo(string.Format("Using existing Queue {0} for type {1}", QueueName, this.GetType()));
 
-            //? Add this task to processors queue
-            TaskDlgt = new TaskDelegate(Task);
-            try
-            {
-                // The delegate's Target is this instance. Process casts Target back to
-                // ServerUpdateQueue to reach its settings.
-                proc.EnqueueAndSignal(TaskDlgt);
-            }
-			catch(Exception ex)
-            {
-                Log.LogErrorStr("Failed to Enqueue and signal queue " + QueueName, ex); 
+                //? Add this task to processors queue
+                TaskDlgt = new TaskDelegate(Task);
+                try
+                {
+                    // The delegate's Target is this instance. Process casts Target back to
+                    // ServerUpdateQueue to reach its settings.
+                    proc.EnqueueAndSignal(TaskDlgt);
+                }
+                catch(Exception ex)
+                {
+                    Log.LogErrorStr("Failed to Enqueue and signal queue " + QueueName, ex); 
+                }
             }
 
 			//? Finally, now all items are queued up, cleanup any processors 
@@ -333,9 +338,9 @@ namespace Mivoza.Runtime.QueueManagement
             if (string.IsNullOrEmpty(queueName))
                 return -1;
 
-            if (_queueProcessors.ContainsKey(queueName))
+            TaskQueueProcessor tuq;
+            if (_queueProcessors.TryGetValue(queueName, out tuq))
             {
-                TaskQueueProcessor tuq = _queueProcessors[queueName];
                 return tuq.GetQueueCount();
             }
 

@@ -94,6 +94,20 @@ namespace WorkForce.Tests.Runtime
 			again.Stop();
 		}
 
+		[Fact]
+		public void TasksEnqueuedAtOnceOnANewQueueNameAllGoToOneProcessor()
+		{
+			server.Stop();
+			var start = new Barrier(16);
+			var threads = Enumerable.Range(0, 16).Select(i => new Thread(() => {
+				start.SignalAndWait();
+				new FlakyTask(queue, 0, -1, false).Enqueue();
+			})).ToList();
+			threads.ForEach(t => t.Start());
+			threads.ForEach(t => t.Join());
+			Assert.Equal(16, ServerUpdateQueue.GetQueueCount(queue));
+		}
+
 		/// <summary>Records each entry and takes it off the queue; an entry starting "bad" throws first.</summary>
 		public class Recorder : QueueProcessor<string>
 		{
