@@ -281,6 +281,7 @@ namespace Mivoza.Runtime.Network
 				return;
 			}
 
+			connectivityManager.DefaultNetworkActive -= this.HandleDefaultNetworkActive;
 			this.StopReachabilityMonitor ();
 
 			_disposed = true;
@@ -346,18 +347,18 @@ namespace Mivoza.Runtime.Network
 		{
 			try {
 				var activeConnection = connectivityManager.ActiveNetworkInfo;
-				// A null ActiveNetworkInfo does not return here; it falls through to the per-type
-				// checks.
-				if (activeConnection != null && !activeConnection.IsConnected) 
+				// A null ActiveNetworkInfo means there is no active network at all.
+				if (activeConnection == null || !activeConnection.IsConnected) 
 					return NetworkStatus.NotConnected;
 
-				// Cellular is checked before Wi-Fi, so a device with both up reports ViaWWAN.
-				var cellState = connectivityManager.GetNetworkInfo (ConnectivityType.Mobile).GetState ();
+				// Cellular is checked before Wi-Fi, so a device with both up reports ViaWWAN. A
+				// device without one of the two radios gets null network info for that type.
+				var cellState = connectivityManager.GetNetworkInfo (ConnectivityType.Mobile)?.GetState ();
 				if (cellState == NetworkInfo.State.Connected) {
 					return NetworkStatus.ViaWWAN;
 				}
 
-				var wiFiState = connectivityManager.GetNetworkInfo (ConnectivityType.Wifi).GetState ();
+				var wiFiState = connectivityManager.GetNetworkInfo (ConnectivityType.Wifi)?.GetState ();
 				if (wiFiState == NetworkInfo.State.Connected) {
 					return NetworkStatus.ViaWiFi;
 				}
