@@ -332,6 +332,8 @@ namespace Mivoza.Runtime.Logging
 				oStreamWriter = File.AppendText (logFile);
 				// Line format: "ERROR:: <local time> : message".
 				oStreamWriter.WriteLine (severity + ":: " + System.DateTime.Now.ToString () + " : " + sMessage);
+				// Flushed so the size check and the copy below include this message.
+				oStreamWriter.Flush ();
 
 				// See how long the log file is				
 				FileInfo fileInfo = new FileInfo(logFile);

@@ -61,12 +61,12 @@ namespace Mivoza.Runtime.Network
                     rwl.AcquireReaderLock (TimeSpan.FromSeconds (1));
                     LockCookie lc = new LockCookie ();
                     try {
-                        // The indicator is raised before the count is incremented, while only the
-                        // reader lock is held.
+                        // The indicator is raised before the count is incremented, under the
+                        // writer lock, so a concurrent remove cannot hide it in between.
+                        lc = rwl.UpgradeToWriterLock (TimeSpan.FromSeconds (1));
                         if (Connections == 0 && ShowNetworkActivityIndicator != null) {
                             ShowNetworkActivityIndicator(true);
                         }
-                        lc = rwl.UpgradeToWriterLock (TimeSpan.FromSeconds (1));
                         Connections = Connections + 1;
                     } finally {
                         if (rwl.IsWriterLockHeld) {
