@@ -14,7 +14,7 @@ namespace WorkForce.Android.UI
 {
 	/// <summary>
 	/// Departure screen for a stop. It collects proof of delivery (a signature, or a photo for
-	/// authority-to-leave delivery), then departs the stop and completes the job.
+	/// authority-to-leave delivery), then departs the stop and completes the job after its last stop.
 	/// </summary>
 	public class DepartLocationFragment : Fragment
 	{
@@ -165,9 +165,9 @@ namespace WorkForce.Android.UI
 				}
 				else
 				{
-					// For a normal delivery, a stored signature is required. A photo alone does
-					// not allow departure.
-					if ( JobLocationsManager.GetSignaturePod( mLocation ) == null )
+					// For a normal delivery, a stored signature is required where the stop takes
+					// one. A photo alone does not allow departure.
+					if ( JobLocationsManager.GetSignaturePODType( mLocation ) != null && JobLocationsManager.GetSignaturePod( mLocation ) == null )
 					{
 						AlertDialog.Builder waitAlert = new AlertDialog.Builder( this.Activity, AlertDialog.ThemeDeviceDefaultDark );
 						waitAlert.SetMessage( "A signature is required before you may depart this location." );
@@ -183,8 +183,8 @@ namespace WorkForce.Android.UI
 				mApp.DepartCurrentDelivery(isDeliveryATL);
 
 				// Check, and complete
-        bool jobIsComplete = true; // we _have_ departed this location, so, unless the app says otherwise, we're done.
-        // Always true, so departing a stop always completes the current job.
+        // The job is done once every one of its stops has been departed.
+        bool jobIsComplete = JobManager.GetJob( mApp.CurrentJob.JobId ).Locations.TrueForAll( l => l.status == JobStateManagement.GetDeliveryStatus( JobStateManagement.DELIVERY_STATUS.DEPARTED_DELIVERY ) );
         if(jobIsComplete)
 				{
 					mApp.CompleteCurrentJob();

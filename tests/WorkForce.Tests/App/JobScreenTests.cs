@@ -157,8 +157,12 @@ namespace WorkForce.Tests.App
 			Shows(Run("menu Unable"), "dialog: You cannot unable to deliver as you have delivered items.");
 		}
 
+		/// <summary>
+		/// Departing one stop used to complete the whole job, dropping its other stops; and a
+		/// stop that takes no signature (the pickup) could not be departed at all.
+		/// </summary>
 		[Fact]
-		public void DepartingASignatureStopSendsThePodItemsAndStatusesAndCompletesTheJob()
+		public void DepartingASignatureStopSendsThePodItemsAndStatusesAndTheLastStopCompletesTheJob()
 		{
 			Run("row 0", "row 2", "press Arrive", "row 0", "press Delivered", "press OK");
 			Shows(Run("menu Depart"), "== MasterActivity: Depart Acme Richmond", "menu: up | Save", "#btnSignature [button] \"Signature\"");
@@ -168,6 +172,10 @@ namespace WorkForce.Tests.App
 
 			Run("press OK", "tap btnSignature", "type tvReceiver Ann Lee", "sign 10,10 50,40 90,10");
 			Shows(Run("menu Submit"), "== MasterActivity: Depart Acme Richmond");
+			Shows(Run("menu Save"), "== MasterActivity: Jobs", "row 0: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1001\"");
+
+			Run("row 0", "row 1", "press Arrive");
+			Shows(Run("menu Depart"), "== MasterActivity: Depart Acme Depot");
 			Shows(Run("menu Save"), "== MasterActivity: Jobs", "row 0: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1002\"");
 			Assert.DoesNotContain("JOB-1001", screen);
 

@@ -161,7 +161,7 @@ namespace WorkForce.Tests.App
 			device.Run("menu Submit");
 			Assert.StartsWith("== MasterActivity: Jobs", device.Run("menu Save"));
 
-			var queued = new[] { "UpdateJobStatus", "UpdateJobStatus", "UpdateLocationStatus", "AddPod", "UpdateItems", "UpdateLocationStatus", "UpdateJobStatus" };
+			var queued = new[] { "UpdateJobStatus", "UpdateJobStatus", "UpdateLocationStatus", "AddPod", "UpdateItems", "UpdateLocationStatus" };
 			Func<IEnumerable<string>> saved = () => ServerUpdateQueueRepository.Find().Where(r => r.QueueName == "Job-1001")
 				.Select(r => r.TypeName.Split(',')[0].Replace("WorkForce.BusinessLayer.TaskQueue", ""));
 			Assert.Equal(queued, saved());
