@@ -124,7 +124,7 @@ namespace WorkForce.Android.UI
 					// LocationDetailsFragment reads mApp.CurrentLocation in its OnCreate, so it
 					// must be set before the child is committed; the id here is only passed along.
 					bundle.PutInt (LocationDetailsFragment.ARG_LOCATION_ID, mApp.CurrentLocation.JobLocationId);
-					bundle.PutBoolean (LocationDetailsFragment.ARG_READ_ONLY, false);
+					bundle.PutBoolean (LocationDetailsFragment.ARG_READ_ONLY, mReadOnly);
 
 					fragment.Arguments = bundle;
 

@@ -102,6 +102,11 @@ namespace WorkForce.Tests.App
 
 			Shows(Run("tap text_view_location_contact_number"), "! opened: tel:03 9000 2003");
 			Shows(Run("menu Directions"), "! opened: http://maps.google.com/maps?daddr=-37.9060,144.9990");
+
+			// Its details icon opens the stop read-only, as for a job with several stops.
+			Run("back");
+			Shows(Run("row 1 cell_job_details_image"), "#text_view_location_name \"Bayside Pharmacy Brighton\"");
+			Assert.Contains("menu: up" + Environment.NewLine, screen);
 		}
 
 		[Fact]
