@@ -86,7 +86,11 @@ namespace WorkForce.Tests.App
 				"row 1: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1002\"", "row 2: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1003\"");
 			Assert.DoesNotContain("Continue", screen);
 
-			Shows(Run("menu Refresh"), "row 2: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1003\"");
+			// A job newly given to the driver takes the row JOB-1002 (no pickup) had, and shows its pickup.
+			lock (server.Data)
+				server.Data.FindJob(1004).MyAssignee = server.Data.FindJob(1001).MyAssignee;
+			Shows(Run("menu Refresh"), "row 1: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1004\"  #cell_job_time \"11:00\"  #cell_job_pickup_container  \"Pickup\"  #cell_job_pickup_data \"Bayside Warehouse\"",
+				"row 3: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1003\"");
 			var calls = Received();
 			Assert.Equal(2, calls.Count(c => c.Contains("GetAssigneeJobs(")));
 			Has(calls, "UpdateJobStatus(job 1001, state Dispatched, status Received");

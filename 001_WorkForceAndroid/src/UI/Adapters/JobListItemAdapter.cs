@@ -172,6 +172,7 @@ namespace WorkForce.Android.UI.Adapters
 			}
 			else
 			{
+				convertView.FindViewById (Resource.Id.cell_job_pickup_container).Visibility = ViewStates.Visible;
 				var txt = (TextView)convertView.FindViewById (Resource.Id.cell_job_pickup_data);
 				txt.Text = string.IsNullOrEmpty (loc.name) ? loc.suburb : loc.name;
 			}
@@ -192,6 +193,7 @@ namespace WorkForce.Android.UI.Adapters
 			}
 			else
 			{
+				convertView.FindViewById (Resource.Id.cell_job_delivery_container).Visibility = ViewStates.Visible;
 				var txt = (TextView)convertView.FindViewById (Resource.Id.cell_job_delivery_data);
 				txt.Text = string.IsNullOrEmpty (loc.name) ? loc.suburb : loc.name;
 			}
