@@ -129,7 +129,7 @@ namespace WorkForce.Android.UI.Adapters
 				jobIdTextView.Visibility = ViewStates.Gone;
 			}
 			var timeTextView = (TextView)convertView.FindViewById (Resource.Id.cell_job_time);
-			timeTextView.Text = job.DueDate.ToString (@"hh:mm");
+			timeTextView.Text = job.DueDate.ToString (@"HH:mm");
 			
 			setPickups (job, convertView);
 			setDeliveries (job, convertView);
