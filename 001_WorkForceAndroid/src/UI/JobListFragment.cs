@@ -106,12 +106,15 @@ namespace WorkForce.Android.UI
 		/// First looks for a Started, Suspended or Stopped job that still has a pending pickup or
 		/// delivery location, and sets inProgress for it. Otherwise it returns the first job in any
 		/// of those states. Because the list is in priority order, the first match has the highest
-		/// priority. Returns null if nothing matches.
+		/// priority. Returns null if nothing matches or the list is not filled yet.
 		/// </summary>
 		Job GetNextJob (out bool inProgress)
 		{			
 			Job nextJob;
 			inProgress = false;
+			// The menu can be prepared before OnResume has filled the list.
+			if (mJobs == null)
+				return null;
 			nextJob = mJobs.Find (j => 
 				(j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.IN_PROGRESS) ||
 					j.TaskState == JobStateManagement.GetJobTaskState(JobStateManagement.TASK_STATE.Suspended) ||
