@@ -573,11 +573,10 @@ namespace WorkForce.Android
 
 			//Send LOCATION UNABLE event - reason comments are saved in the location.
 			if( comments !=null && comments.Length > 0 ){
-				// reasonCode.Guid is read on both branches, so a null reasonCode throws here after
-				// the job is already saved.
-				JobManager.UnableToCompleteLocationWithReason( job.MivoZaJobId, location.MivoZaJobID, reasonCode.Guid, comments );
+				// Sends the reason code saved in the location, which a null reasonCode leaves as it was.
+				JobManager.UnableToCompleteLocationWithReason( job.MivoZaJobId, location.MivoZaJobID, location.ReasonCodeGUID, comments );
 			}else{
-				JobManager.UnableToCompleteLocation( job.MivoZaJobId, location.MivoZaJobID, reasonCode.Guid );
+				JobManager.UnableToCompleteLocation( job.MivoZaJobId, location.MivoZaJobID, location.ReasonCodeGUID );
 			}
 		}
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
+using Android.App;
 using AndroidDevice;
 using Mivoza.Runtime.DataAccessLayer;
 using Mivoza.Runtime.QueueManagement;
@@ -246,6 +247,15 @@ namespace WorkForce.Tests.App
 			// The other jobs keep their shared rows: a barcode still matches on JOB-1003.
 			Run("row 1", "row 2", "press Arrive");
 			Shows(Run("scan 9300000030080"), "#job_item_checkbox [x] \"\"  #job_item_description \"Carton of screws\"");
+		}
+
+		/// <summary>The app's unable call takes a null reason code; it threw after saving the job, and sent nothing.</summary>
+		[Fact]
+		public void UnableToDeliverWithoutAReasonCodeStillSendsTheEvent()
+		{
+			Run("row 1", "menu Unable");
+			Phone.RunOnUi(() => WorkForce.Android.WorkForceApplication.getApplication().UnableToDeliverCurrentDelivery(null, "Shop shut"));
+			Has(Received(), "UnableToCompleteLocationWithReason(job 1002, stop 2003, reason  (?), \"Shop shut\")");
 		}
 	}
 }
