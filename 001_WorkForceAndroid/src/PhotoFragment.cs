@@ -86,8 +86,8 @@ namespace WorkForce.Android
                 }
             }
 
-            // The camera intent is started even when no camera app was found, in which case _dir
-            // stays null and the file lands relative to no folder.
+            // The camera intent is started only when a camera app was found (_dir is then set);
+            // else the no-photo message is shown.
             Intent intent = new Intent(MediaStore.ActionImageCapture);
 
             var app = WorkForceApplication.getApplication();
@@ -99,7 +99,10 @@ namespace WorkForce.Android
             
             intent.PutExtra(MediaStore.ExtraOutput, global::Android.Net.Uri.FromFile(_file));
 
-            StartActivityForResult(intent, 0);
+            if (_dir != null)
+                StartActivityForResult(intent, 0);
+            else
+                ProcessPhoto();
         }
 
         
@@ -113,7 +116,9 @@ namespace WorkForce.Android
             mediaScanIntent.SetData(contentUri);
             Activity.SendBroadcast(mediaScanIntent);
 
-            bitmap = PhotoFragment.LoadAndResizeBitmap(_file.Path, 300, 300);
+            // A cancelled camera leaves any earlier photo of this stop in the file; it is not taken.
+            if (resultCode == Result.Ok)
+                bitmap = PhotoFragment.LoadAndResizeBitmap(_file.Path, 300, 300);
 
             ProcessPhoto();
         }
