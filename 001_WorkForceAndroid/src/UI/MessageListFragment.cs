@@ -123,12 +123,14 @@ namespace WorkForce.Android.UI
 			switch (item.ItemId) {
 			case Resource.Id.action_refresh_messages:
 				// The server call runs off the UI thread; every view change inside it goes back
-				// through RunOnUiThread.
+				// through RunOnUiThread. The activity is kept, as Activity is null once this
+				// fragment is detached.
+				var activity = Activity;
 				ThreadPool.QueueUserWorkItem (o => {
-					Activity.RunOnUiThread (() => {
+					activity.RunOnUiThread (() => {
 						// The HUD uses a three-minute timeout, so it still clears if the
 						// completion callback never arrives.
-						AndHUD.Shared.Show (Activity, "Refreshing Messages from Server...", 
+						AndHUD.Shared.Show (activity, "Refreshing Messages from Server...", 
 							-1, MaskType.Clear, TimeSpan.FromMinutes (3), null, true);
 					});
 
@@ -136,11 +138,13 @@ namespace WorkForce.Android.UI
 					// only its timeout clears it.
 					if (AuthenticationManager.current.DriverGUID != null) {
 						MessageManager.GetDriverMessagesFromServer (AuthenticationManager.current.DriverGUID, () => {
-							Activity.RunOnUiThread (() => {
-								AndHUD.Shared.Dismiss (Activity);
+							activity.RunOnUiThread (() => {
+								AndHUD.Shared.Dismiss (activity);
 								// Calling OnResume again reloads the adapter from MessageManager
-								// so the fetched messages appear.
-								OnResume ();
+								// so the fetched messages appear; a detached fragment reloads
+								// when it resumes again.
+								if (Activity != null)
+									OnResume ();
 							});
 						});
 					}
