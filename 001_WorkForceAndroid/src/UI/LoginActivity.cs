@@ -140,17 +140,20 @@ namespace WorkForce.Android.UI
                     if (S.AuthTask != null && !S.AuthTask.IsCompleted) {
                         // Cancel any ongoing login attempt
                         S.CancelTokenSource.Cancel();
-                        try {
-                            // Blocks the UI thread until the background login returns.
-                            // Cancellation only stops the task before it starts, so once Login is
-                            // running this waits for it to end. A task cancelled before it started
-                            // surfaces here as an AggregateException.
-                            S.AuthTask.Wait();
-                        } catch (AggregateException ae) {
-                            foreach (var ex in ae.InnerExceptions) {
-                                Console.WriteLine(ae.Message + " " + ex.Message);
+                        // Waits on a pool thread, so the UI thread is not blocked until the
+                        // background login returns.
+                        ThreadPool.QueueUserWorkItem (o => {
+                            try {
+                                // Cancellation only stops the task before it starts, so once Login is
+                                // running this waits for it to end. A task cancelled before it started
+                                // surfaces here as an AggregateException.
+                                S.AuthTask.Wait();
+                            } catch (AggregateException ae) {
+                                foreach (var ex in ae.InnerExceptions) {
+                                    Console.WriteLine(ae.Message + " " + ex.Message);
+                                }
                             }
-                        }
+                        });
                     } else if (V.LoginFormView.Visibility == ViewStates.Visible) {
 
                         // Show the quit dialog if the login form is currently visible

@@ -101,6 +101,28 @@ namespace WorkForce.Tests.App
 			Assert.Single(Calls("GetAssigneeJobs"));
 		}
 
+		/// <summary>Back during a login waited on the UI thread until the whole login was done.</summary>
+		[Fact]
+		public void BackDuringALoginDoesNotWaitForIt()
+		{
+			Start(server.Url);
+			var busy = new ManualResetEvent(false);
+			var release = new ManualResetEvent(false);
+			// The server answers the login only once released.
+			var serverBusy = new Thread(() => { lock (server.Data) { busy.Set(); release.WaitOne(5000); } });
+			serverBusy.Start();
+			busy.WaitOne();
+			device.SettleLimit = TimeSpan.FromMilliseconds(300);
+			Login("jsmith", "pass123");
+			device.Run("back");
+
+			Assert.Empty(Calls("LoginAndRegister"));
+			release.Set();
+			serverBusy.Join();
+			device.SettleLimit = TimeSpan.FromSeconds(20);
+			Assert.StartsWith("== MasterActivity", device.Run("screen"));
+		}
+
 		/// <summary>
 		/// A mistyped password before the good login used to be what was stored (the server
 		/// sends none with a refusal), so the real one was refused offline.
