@@ -157,7 +157,7 @@ namespace WorkForce.Android.UI
                     } else if (V.LoginFormView.Visibility == ViewStates.Visible) {
 
                         // Show the quit dialog if the login form is currently visible
-                        AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.BaseContext, AlertDialog.ThemeDeviceDefaultDark);
+                        AlertDialog.Builder alertDialog = new AlertDialog.Builder(this, AlertDialog.ThemeDeviceDefaultDark);
 
                         alertDialog
                             .SetTitle("Exit Application")
