@@ -224,7 +224,7 @@ namespace WorkForce.Android.UI
             // Check for a valid vehicle.
             if (string.IsNullOrEmpty(mVehicle)) {
                 V.VehicleView.Error = GetString(Resource.String.error_field_required);
-                focusView = V.VehicleView;
+                focusView = focusView ?? V.VehicleView;
                 cancel = true;
             }
             if (cancel) {
