@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Widget;
 using Android.OS;
@@ -29,27 +30,30 @@ namespace WorkForce.Android
 			
 			button.Click += delegate {
 
-				// Settings are applied before the wrapper is built, so the ping below uses this
-				// host and these credentials.
-				Services.HessianSecurityWrapper.SetSettings(
-					"http://192.168.1.5:8080",
-					"/mobile-security",
-					"PDA",
-					"PDA");
-				Services.HessianSecurityWrapper hsw = new Services.HessianSecurityWrapper();
-				// A failed ping is only logged, so the logon below still runs.
-				try{
-					bool successPing = hsw.DevicePing("Dev123","192.168.1.1");
-					Mivoza.Runtime.Logging.Log.LogInfo("Device Piug Success");
-				}catch (Exception exe){
-					Mivoza.Runtime.Logging.Log.LogError(exe);
-				}
-				au.com.pelreza.mobile.securitymanagement.Authentication auth  = BusinessLayer.Managers.AuthenticationManager.Logon("t","t","Test");
-				if(auth.IsAuthenticated){
-					Mivoza.Runtime.Logging.Log.LogInfo("Authenticated user " + auth.Username + " DriverGUID is " + auth.DriverGUID);
-				}else{
-					Mivoza.Runtime.Logging.Log.LogInfo("Failed to Authenticate User " + auth.Username + " Reason is " + auth.Error);
-				}
+				// The ping and the logon are network calls, so they run off the UI thread.
+				Task.Factory.StartNew (() => {
+					// Settings are applied before the wrapper is built, so the ping below uses the
+					// server and service login of the app's settings.
+					Services.HessianSecurityWrapper.SetSettings(
+						Configuration.Settings.Server,
+						"/mobile-security",
+						Configuration.Settings.Username,
+						Configuration.Settings.Password);
+					Services.HessianSecurityWrapper hsw = new Services.HessianSecurityWrapper();
+					// A failed ping is only logged, so the logon below still runs.
+					try{
+						bool successPing = hsw.DevicePing("Dev123","192.168.1.1");
+						Mivoza.Runtime.Logging.Log.LogInfo("Device Piug Success");
+					}catch (Exception exe){
+						Mivoza.Runtime.Logging.Log.LogError(exe);
+					}
+					au.com.pelreza.mobile.securitymanagement.Authentication auth  = BusinessLayer.Managers.AuthenticationManager.Logon("t","t","Test");
+					if(auth.IsAuthenticated){
+						Mivoza.Runtime.Logging.Log.LogInfo("Authenticated user " + auth.Username + " DriverGUID is " + auth.DriverGUID);
+					}else{
+						Mivoza.Runtime.Logging.Log.LogInfo("Failed to Authenticate User " + auth.Username + " Reason is " + auth.Error);
+					}
+				});
 
 			};
 

@@ -124,6 +124,33 @@ namespace WorkForce.Tests.App
 		}
 
 		/// <summary>
+		/// The test screen's button pinged and logged on, on the UI thread, at a fixed address with
+		/// a service login written in the code.
+		/// </summary>
+		[Fact]
+		public void TestScreenButtonCallsTheServerOfTheSettingsOffTheUiThread()
+		{
+			Start(server.Url);
+			Phone.RunOnUi(() => Phone.Top.StartActivity(typeof(MainActivity)));
+			Assert.Contains("#myButton", device.Run("screen"));
+			var busy = new ManualResetEvent(false);
+			var release = new ManualResetEvent(false);
+			var serverBusy = new Thread(() => { lock (server.Data) { busy.Set(); release.WaitOne(5000); } });
+			serverBusy.Start();
+			busy.WaitOne();
+			device.SettleLimit = TimeSpan.FromMilliseconds(300);
+			device.Run("tap myButton");
+
+			Assert.Empty(Calls("LoginAndRegister"));
+			release.Set();
+			serverBusy.Join();
+			device.SettleLimit = TimeSpan.FromSeconds(20);
+			device.Run("screen");
+			Assert.Contains("DevicePing(Dev123 (192.168.1.1)) -> True", Calls("DevicePing").Single());
+			Assert.Contains("t/Test) -> refused", Calls("LoginAndRegister").Single());
+		}
+
+		/// <summary>
 		/// A mistyped password before the good login used to be what was stored (the server
 		/// sends none with a refusal), so the real one was refused offline.
 		/// </summary>
