@@ -36,6 +36,26 @@ namespace WorkForce.Tests.App
 			return device.Start(prefs.Concat(more));
 		}
 
+		/// <summary>
+		/// Carries out the commands, each settling only briefly, while the server holds back its
+		/// login answers; true when the commands were done before any login was answered.
+		/// </summary>
+		bool NoLoginAnswerDuring(Action commands)
+		{
+			var busy = new ManualResetEvent(false);
+			var release = new ManualResetEvent(false);
+			var holder = new Thread(() => { lock (server.Data) { busy.Set(); release.WaitOne(5000); } });
+			holder.Start();
+			busy.WaitOne();
+			device.SettleLimit = TimeSpan.FromMilliseconds(300);
+			commands();
+			bool none = Calls("LoginAndRegister").Count == 0;
+			release.Set();
+			holder.Join();
+			device.SettleLimit = TimeSpan.FromSeconds(20);
+			return none;
+		}
+
 		static string ClosedServer()
 		{
 			var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -106,20 +126,7 @@ namespace WorkForce.Tests.App
 		public void BackDuringALoginDoesNotWaitForIt()
 		{
 			Start(server.Url);
-			var busy = new ManualResetEvent(false);
-			var release = new ManualResetEvent(false);
-			// The server answers the login only once released.
-			var serverBusy = new Thread(() => { lock (server.Data) { busy.Set(); release.WaitOne(5000); } });
-			serverBusy.Start();
-			busy.WaitOne();
-			device.SettleLimit = TimeSpan.FromMilliseconds(300);
-			Login("jsmith", "pass123");
-			device.Run("back");
-
-			Assert.Empty(Calls("LoginAndRegister"));
-			release.Set();
-			serverBusy.Join();
-			device.SettleLimit = TimeSpan.FromSeconds(20);
+			Assert.True(NoLoginAnswerDuring(() => { Login("jsmith", "pass123"); device.Run("back"); }));
 			Assert.StartsWith("== MasterActivity", device.Run("screen"));
 		}
 
@@ -133,18 +140,7 @@ namespace WorkForce.Tests.App
 			Start(server.Url);
 			Phone.RunOnUi(() => Phone.Top.StartActivity(typeof(MainActivity)));
 			Assert.Contains("#myButton", device.Run("screen"));
-			var busy = new ManualResetEvent(false);
-			var release = new ManualResetEvent(false);
-			var serverBusy = new Thread(() => { lock (server.Data) { busy.Set(); release.WaitOne(5000); } });
-			serverBusy.Start();
-			busy.WaitOne();
-			device.SettleLimit = TimeSpan.FromMilliseconds(300);
-			device.Run("tap myButton");
-
-			Assert.Empty(Calls("LoginAndRegister"));
-			release.Set();
-			serverBusy.Join();
-			device.SettleLimit = TimeSpan.FromSeconds(20);
+			Assert.True(NoLoginAnswerDuring(() => device.Run("tap myButton")));
 			device.Run("screen");
 			Assert.Contains("DevicePing(Dev123 (192.168.1.1)) -> True", Calls("DevicePing").Single());
 			Assert.Contains("t/Test) -> refused", Calls("LoginAndRegister").Single());
