@@ -140,21 +140,24 @@ namespace WorkForce.Android.UI
                     if (S.AuthTask != null && !S.AuthTask.IsCompleted) {
                         // Cancel any ongoing login attempt
                         S.CancelTokenSource.Cancel();
-                        try {
-                            // Blocks the UI thread until the background login returns.
-                            // Cancellation only stops the task before it starts, so once Login is
-                            // running this waits for it to end. A task cancelled before it started
-                            // surfaces here as an AggregateException.
-                            S.AuthTask.Wait();
-                        } catch (AggregateException ae) {
-                            foreach (var ex in ae.InnerExceptions) {
-                                Console.WriteLine(ae.Message + " " + ex.Message);
+                        // Waits on a pool thread, so the UI thread is not blocked until the
+                        // background login returns.
+                        ThreadPool.QueueUserWorkItem (o => {
+                            try {
+                                // Cancellation only stops the task before it starts, so once Login is
+                                // running this waits for it to end. A task cancelled before it started
+                                // surfaces here as an AggregateException.
+                                S.AuthTask.Wait();
+                            } catch (AggregateException ae) {
+                                foreach (var ex in ae.InnerExceptions) {
+                                    Console.WriteLine(ae.Message + " " + ex.Message);
+                                }
                             }
-                        }
+                        });
                     } else if (V.LoginFormView.Visibility == ViewStates.Visible) {
 
                         // Show the quit dialog if the login form is currently visible
-                        AlertDialog.Builder alertDialog = new AlertDialog.Builder(this.BaseContext, AlertDialog.ThemeDeviceDefaultDark);
+                        AlertDialog.Builder alertDialog = new AlertDialog.Builder(this, AlertDialog.ThemeDeviceDefaultDark);
 
                         alertDialog
                             .SetTitle("Exit Application")
@@ -221,7 +224,7 @@ namespace WorkForce.Android.UI
             // Check for a valid vehicle.
             if (string.IsNullOrEmpty(mVehicle)) {
                 V.VehicleView.Error = GetString(Resource.String.error_field_required);
-                focusView = V.VehicleView;
+                focusView = focusView ?? V.VehicleView;
                 cancel = true;
             }
             if (cancel) {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
+using Android.App;
 using AndroidDevice;
 using Mivoza.Runtime.DataAccessLayer;
 using Mivoza.Runtime.QueueManagement;
@@ -86,7 +87,11 @@ namespace WorkForce.Tests.App
 				"row 1: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1002\"", "row 2: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1003\"");
 			Assert.DoesNotContain("Continue", screen);
 
-			Shows(Run("menu Refresh"), "row 2: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1003\"");
+			// A job newly given to the driver takes the row JOB-1002 (no pickup) had, and shows its pickup.
+			lock (server.Data)
+				server.Data.FindJob(1004).MyAssignee = server.Data.FindJob(1001).MyAssignee;
+			Shows(Run("menu Refresh"), "row 1: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1004\"  #cell_job_time \"11:00\"  #cell_job_pickup_container  \"Pickup\"  #cell_job_pickup_data \"Bayside Warehouse\"",
+				"row 3: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1003\"");
 			var calls = Received();
 			Assert.Equal(2, calls.Count(c => c.Contains("GetAssigneeJobs(")));
 			Has(calls, "UpdateJobStatus(job 1001, state Dispatched, status Received");
@@ -102,6 +107,11 @@ namespace WorkForce.Tests.App
 
 			Shows(Run("tap text_view_location_contact_number"), "! opened: tel:03 9000 2003");
 			Shows(Run("menu Directions"), "! opened: http://maps.google.com/maps?daddr=-37.9060,144.9990");
+
+			// Its details icon opens the stop read-only, as for a job with several stops.
+			Run("back");
+			Shows(Run("row 1 cell_job_details_image"), "#text_view_location_name \"Bayside Pharmacy Brighton\"");
+			Assert.Contains("menu: up" + Environment.NewLine, screen);
 		}
 
 		[Fact]
@@ -157,8 +167,12 @@ namespace WorkForce.Tests.App
 			Shows(Run("menu Unable"), "dialog: You cannot unable to deliver as you have delivered items.");
 		}
 
+		/// <summary>
+		/// Departing one stop used to complete the whole job, dropping its other stops; and a
+		/// stop that takes no signature (the pickup) could not be departed at all.
+		/// </summary>
 		[Fact]
-		public void DepartingASignatureStopSendsThePodItemsAndStatusesAndCompletesTheJob()
+		public void DepartingASignatureStopSendsThePodItemsAndStatusesAndTheLastStopCompletesTheJob()
 		{
 			Run("row 0", "row 2", "press Arrive", "row 0", "press Delivered", "press OK");
 			Shows(Run("menu Depart"), "== MasterActivity: Depart Acme Richmond", "menu: up | Save", "#btnSignature [button] \"Signature\"");
@@ -168,6 +182,10 @@ namespace WorkForce.Tests.App
 
 			Run("press OK", "tap btnSignature", "type tvReceiver Ann Lee", "sign 10,10 50,40 90,10");
 			Shows(Run("menu Submit"), "== MasterActivity: Depart Acme Richmond");
+			Shows(Run("menu Save"), "== MasterActivity: Jobs", "row 0: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1001\"");
+
+			Run("row 0", "row 1", "press Arrive");
+			Shows(Run("menu Depart"), "== MasterActivity: Depart Acme Depot");
 			Shows(Run("menu Save"), "== MasterActivity: Jobs", "row 0: #cell_job_id_label \"Job\"  #cell_job_id \"JOB-1002\"");
 			Assert.DoesNotContain("JOB-1001", screen);
 
@@ -229,6 +247,15 @@ namespace WorkForce.Tests.App
 			// The other jobs keep their shared rows: a barcode still matches on JOB-1003.
 			Run("row 1", "row 2", "press Arrive");
 			Shows(Run("scan 9300000030080"), "#job_item_checkbox [x] \"\"  #job_item_description \"Carton of screws\"");
+		}
+
+		/// <summary>The app's unable call takes a null reason code; it threw after saving the job, and sent nothing.</summary>
+		[Fact]
+		public void UnableToDeliverWithoutAReasonCodeStillSendsTheEvent()
+		{
+			Run("row 1", "menu Unable");
+			Phone.RunOnUi(() => WorkForce.Android.WorkForceApplication.getApplication().UnableToDeliverCurrentDelivery(null, "Shop shut"));
+			Has(Received(), "UnableToCompleteLocationWithReason(job 1002, stop 2003, reason  (?), \"Shop shut\")");
 		}
 	}
 }

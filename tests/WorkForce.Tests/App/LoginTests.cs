@@ -36,6 +36,26 @@ namespace WorkForce.Tests.App
 			return device.Start(prefs.Concat(more));
 		}
 
+		/// <summary>
+		/// Carries out the commands, each settling only briefly, while the server holds back its
+		/// login answers; true when the commands were done before any login was answered.
+		/// </summary>
+		bool NoLoginAnswerDuring(Action commands)
+		{
+			var busy = new ManualResetEvent(false);
+			var release = new ManualResetEvent(false);
+			var holder = new Thread(() => { lock (server.Data) { busy.Set(); release.WaitOne(5000); } });
+			holder.Start();
+			busy.WaitOne();
+			device.SettleLimit = TimeSpan.FromMilliseconds(300);
+			commands();
+			bool none = Calls("LoginAndRegister").Count == 0;
+			release.Set();
+			holder.Join();
+			device.SettleLimit = TimeSpan.FromSeconds(20);
+			return none;
+		}
+
 		static string ClosedServer()
 		{
 			var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -113,6 +133,31 @@ namespace WorkForce.Tests.App
 			Assert.Equal("dd/MM/yyyy HH:mm", Settings.JobDueDateFormat);
 			Assert.Single(Calls("GetItemTypes"));
 			Assert.Single(Calls("GetAssigneeJobs"));
+		}
+
+		/// <summary>Back during a login waited on the UI thread until the whole login was done.</summary>
+		[Fact]
+		public void BackDuringALoginDoesNotWaitForIt()
+		{
+			Start(server.Url);
+			Assert.True(NoLoginAnswerDuring(() => { Login("jsmith", "pass123"); device.Run("back"); }));
+			Assert.StartsWith("== MasterActivity", device.Run("screen"));
+		}
+
+		/// <summary>
+		/// The test screen's button pinged and logged on, on the UI thread, at a fixed address with
+		/// a service login written in the code.
+		/// </summary>
+		[Fact]
+		public void TestScreenButtonCallsTheServerOfTheSettingsOffTheUiThread()
+		{
+			Start(server.Url);
+			Phone.RunOnUi(() => Phone.Top.StartActivity(typeof(MainActivity)));
+			Assert.Contains("#myButton", device.Run("screen"));
+			Assert.True(NoLoginAnswerDuring(() => device.Run("tap myButton")));
+			device.Run("screen");
+			Assert.Contains("DevicePing(Dev123 (192.168.1.1)) -> True", Calls("DevicePing").Single());
+			Assert.Contains("t/Test) -> refused", Calls("LoginAndRegister").Single());
 		}
 
 		/// <summary>
