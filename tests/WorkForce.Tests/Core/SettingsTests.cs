@@ -22,7 +22,7 @@ namespace WorkForce.Tests.Core
 		public void SettingsNeverStoredReadTheirDefaults()
 		{
 			Store.Edit().Remove("VEHICLE_KEY").Remove("GPS_UPDATE_KEY").Remove("CLEAR_DB_KEY")
-				.Remove("GPS_DISTANCE_FILTER_KEY").Remove("WORKFLOW_STYLE").Remove("JOB_LIST_ITEM_HIDE_JOB_ID_KEY").Commit();
+				.Remove("GPS_DISTANCE_FILTER_KEY").Remove("WORKFLOW_STYLE").Remove("JOB_LIST_ITEM_HIDE_JOB_ID_KEY").Remove("JOB_DUE_DATE_FORMAT_KEY").Commit();
 
 			Assert.Equal("Vehicle", Settings.Vehicle);
 			Assert.Equal(30, Settings.GPSUpdatePeriod);
@@ -30,6 +30,8 @@ namespace WorkForce.Tests.Core
 			Assert.Equal(10.0f, Settings.GPSDistanceFilter);
 			Assert.Equal(WorkflowStyle.JobBased, Settings.WorkflowStyle);
 			Assert.True(Settings.UI.JobListItem.HideJobIdentifier);
+			// An afternoon due time keeps its hour.
+			Assert.Equal("15/12/2026 13:30", new System.DateTime(2026, 12, 15, 13, 30, 0).ToString(Settings.JobDueDateFormat));
 		}
 
 		[Fact]
