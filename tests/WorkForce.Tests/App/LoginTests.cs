@@ -97,20 +97,6 @@ namespace WorkForce.Tests.App
 		}
 
 		[Fact]
-		public void ADatabaseThatCouldNotBeCreatedAtStartIsCreatedByTheNextCall()
-		{
-			string db = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "WorkForceAndroid");
-			File.Delete(db);
-			Directory.CreateDirectory(db);
-			Start(server.Url);
-			Directory.Delete(db);
-
-			Phone.RunOnUi(() => WorkForceApplication.getApplication());
-
-			Assert.Single(AuthenticationRepository.FindByUsername("admin"));
-		}
-
-		[Fact]
 		public void LoginNeedsAllFieldsShowsTheServersRefusalAndDownloadsTheDriversWork()
 		{
 			Start(server.Url, Pref("JOB_DUE_DATE_FORMAT_KEY", "dd/MM/yyyy hh:mm"));

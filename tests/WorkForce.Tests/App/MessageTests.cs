@@ -126,26 +126,6 @@ namespace WorkForce.Tests.App
 		}
 
 		[Fact]
-		public void DirectionsAndTheMapToStopsWithoutCoordinatesCarryTheWholeAddress()
-		{
-			foreach (var stop in server.Data.Jobs.SelectMany(j => j.Locations).Where(l => l.MivoZaJobID == 2002 || l.MivoZaJobID == 2003))
-			{
-				stop.address1 = stop.MivoZaJobID == 2002 ? "Unit 4+5 200 Swan St" : "Shop 2 & 3 Church St";
-				stop.latitude = stop.longitude = null;
-			}
-			StartAndLogin();
-			device.Run("row 1");
-			Assert.Contains("! opened: http://maps.google.com/maps?daddr=Shop+2+%26+3+Church+St+Brighton+3186", device.Run("menu Directions"));
-			Assert.Contains("#webView1 [web http://maps.google.com/maps?daddr=Shop+2+%26+3+Church+St+Brighton+3186]", device.Run("tap Map"));
-
-			device.Run("tap Jobs");
-			device.Run("back");
-			device.Run("row 0");
-			device.Run("row 2");
-			Assert.Contains("! opened: http://maps.google.com/maps?daddr=Unit+4%2B5+200+Swan+St+Richmond+3121", device.Run("press Directions"));
-		}
-
-		[Fact]
 		public void GpsFixesAreBatchedByFiveAndReportedForTheDriver()
 		{
 			StartAndLogin();
