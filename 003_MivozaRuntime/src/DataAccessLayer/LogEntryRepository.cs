@@ -20,7 +20,7 @@ namespace Mivoza.Runtime.DataAccessLayer
 			List<LogEntryRecord> records = null;
 			using (var unit = RuntimeUnitOfWork.Start())
 			{
-				records = (List<LogEntryRecord>)unit.Session.List<LogEntryRecord>() as List<LogEntryRecord>;
+				records = unit.Session.List<LogEntryRecord>();
 				records.Sort(delegate(LogEntryRecord a, LogEntryRecord b) { 
 					return a.LogEntryRecordId.CompareTo(b.LogEntryRecordId);});	
 			}
@@ -50,9 +50,9 @@ namespace Mivoza.Runtime.DataAccessLayer
 				// days earlier; a negative value moves the cutoff into the future.
 				DateTime expiryDate = DateTime.Now.AddDays(-days);
 
-				LogCriteria criate = new LogCriteria().ByOlderThanDays(expiryDate);
+				LogCriteria criteria = new LogCriteria().ByOlderThanDays(expiryDate);
 
-				List<LogEntryRecord> records = (List<LogEntryRecord>)unit.Session.List<LogEntryRecord>(criate) as List<LogEntryRecord>;
+				List<LogEntryRecord> records = unit.Session.List<LogEntryRecord>(criteria);
 				
 				if(records != null)	{					
 					foreach(LogEntryRecord record in records) {

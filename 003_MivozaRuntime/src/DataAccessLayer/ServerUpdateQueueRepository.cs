@@ -20,7 +20,7 @@ namespace Mivoza.Runtime.DataAccessLayer
 			List<ServerUpdateQueueRecord> records = null;
 			using (var unit = RuntimeUnitOfWork.Start())
 			{
-				records = (List<ServerUpdateQueueRecord>)unit.Session.List<ServerUpdateQueueRecord>() as List<ServerUpdateQueueRecord>;
+				records = unit.Session.List<ServerUpdateQueueRecord>();
 				records.Sort(delegate(ServerUpdateQueueRecord a, ServerUpdateQueueRecord b) { 
 					return a.ServerUpdateQueueRecordId.CompareTo(b.ServerUpdateQueueRecordId);});	
 			}
