@@ -105,8 +105,7 @@ namespace Mivoza.Runtime.DataLayer
 		/// </summary>
         private CreateSchema_Sqlite buildSchema()
         {
-            var schema = new CreateSchema_Sqlite();
-            return schema;
+            return new CreateSchema_Sqlite();
 		}
 
         /// <summary>

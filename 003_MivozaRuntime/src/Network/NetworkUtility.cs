@@ -147,8 +147,7 @@ namespace Mivoza.Runtime.Network
 
                 if (allIPv4Addr.Count() > 0) 
                 {
-                    var ip = allIPv4Addr.First().Address.ToString();
-                    return ip;
+                    return allIPv4Addr.First().Address.ToString();
                 }
             }
             return string.Empty;
@@ -170,8 +169,7 @@ namespace Mivoza.Runtime.Network
 
                 if (allIPv4Addr.Count() > 0) 
                 {
-                    var ip = allIPv4Addr.First().Address.ToString();
-                    return ip;
+                    return allIPv4Addr.First().Address.ToString();
                 }
             }
             return string.Empty;

@@ -322,9 +322,7 @@ namespace Mivoza.Runtime.Network
 						// Waits at most timeout ms. A connect still pending then counts as
 						// unreachable and is dropped when the socket is disposed.
 						var success = result.AsyncWaitHandle.WaitOne(timeout, true);
-						bool conncted = success && socket.Connected;
-
-						return conncted;
+						return success && socket.Connected;
 					}
 				}
 				catch(Exception ex)

@@ -135,8 +135,7 @@ namespace Mivoza.Runtime.QueueManagement
             // Runs Task on the calling thread and outside any queue. There is no retry and no
             // database removal.
             TaskDlgt = new TaskDelegate(Task);
-            bool retValue = TaskDlgt.Invoke();
-            return retValue;
+            return TaskDlgt.Invoke();
         }
 
         /// <summary>
