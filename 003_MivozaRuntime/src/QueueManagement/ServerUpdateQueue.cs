@@ -16,11 +16,11 @@ namespace Mivoza.Runtime.QueueManagement
     public abstract class ServerUpdateQueue
     {
         /// <summary>
-        /// The SYSTE name.
+        /// The name of the default queue.
         /// </summary>
         protected static string SYSTEM = "System_Queue";
         /// <summary>
-        /// Name of the CURREN t JO b_ queue.
+        /// Name of the current job queue.
         /// </summary>
         public static string CURRENT_JOB_QUEUE_NAME = String.Empty;
 
