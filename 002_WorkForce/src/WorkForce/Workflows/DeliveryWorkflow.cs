@@ -1,5 +1,5 @@
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.WorkFlows.Validators;
+using WorkForce.Workflows.Validators;
 using Rainbow.ObjectFlow.Helpers;
 using Rainbow.ObjectFlow.Interfaces;
 using Rainbow.ObjectFlow.Stateful;

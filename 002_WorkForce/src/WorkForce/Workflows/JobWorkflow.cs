@@ -1,6 +1,6 @@
 using System;
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.WorkFlows.Validators;
+using WorkForce.Workflows.Validators;
 using Rainbow.ObjectFlow.Helpers;
 using Rainbow.ObjectFlow.Interfaces;
 using Rainbow.ObjectFlow.Stateful;

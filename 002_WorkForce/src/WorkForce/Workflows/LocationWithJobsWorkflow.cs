@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Rainbow.ObjectFlow.Stateful;
 using WorkForce.BusinessLayer.Managers;
 using au.com.pelreza.mobile.taskmanagement;
-	using WorkForce.WorkFlows.Validators;
+	using WorkForce.Workflows.Validators;
 using Rainbow.ObjectFlow.Helpers;
 
 

@@ -2,7 +2,7 @@ using System.Linq;
 using Rainbow.ObjectFlow.Helpers;
 using Rainbow.ObjectFlow.Stateful;
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.WorkFlows.Validators;
+using WorkForce.Workflows.Validators;
 
 
 namespace WorkForce.Workflows

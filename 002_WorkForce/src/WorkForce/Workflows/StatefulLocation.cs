@@ -3,7 +3,7 @@ using Rainbow.ObjectFlow.Stateful;
 
 using au.com.pelreza.mobile.taskmanagement;
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.WorkFlows.Validators;
+using WorkForce.Workflows.Validators;
 
 namespace WorkForce.Workflows
 {

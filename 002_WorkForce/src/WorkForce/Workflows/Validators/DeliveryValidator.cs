@@ -4,7 +4,7 @@ using WorkForce.BusinessLayer.Managers;
 using WorkForce.BusinessLayer;
 using WorkForce.Workflows;
 
-namespace WorkForce.WorkFlows.Validators
+namespace WorkForce.Workflows.Validators
 {
 	public class DeliveryValidator
 	{

@@ -1,4 +1,4 @@
-namespace WorkForce.WorkFlows.Validators
+namespace WorkForce.Workflows.Validators
 {
 	/// <summary>
 	/// Title and Message hold the text that describes why validation failed.

@@ -3,7 +3,7 @@ using WorkForce.BusinessLayer.Managers;
 using WorkForce.BusinessLayer;
 using WorkForce.Workflows;
 
-namespace WorkForce.WorkFlows.Validators
+namespace WorkForce.Workflows.Validators
 {
 	public class JobValidator
 	{

@@ -1,6 +1,6 @@
 using WorkForce.BusinessLayer.Managers;
 
-namespace WorkForce.WorkFlows.Validators
+namespace WorkForce.Workflows.Validators
 {
 	public class LocationWithJobsValidator
 	{

@@ -1,7 +1,7 @@
 using WorkForce.BusinessLayer.Managers;
 using WorkForce.Workflows;
 
-namespace WorkForce.WorkFlows.Validators
+namespace WorkForce.Workflows.Validators
 {
     /// <summary>
     /// Checks whether a pickup location may leave its current status. On failure isValid fills
