@@ -17,8 +17,7 @@ namespace WorkForce.DataAccessLayer
             using (var uow = UnitOfWork.Start())
             {
                 AuthenticationCriteria criteria = new AuthenticationCriteria().Active();
-                var results = (List<Authentication>)uow.Session.List<Authentication>(criteria);
-                return results;
+                return (List<Authentication>)uow.Session.List<Authentication>(criteria);
             }
         }
 
@@ -27,8 +26,7 @@ namespace WorkForce.DataAccessLayer
             using (var uow = UnitOfWork.Start())
             {
                 AuthenticationCriteria criteria = new AuthenticationCriteria().ByUsername(username);
-                var results = (List<Authentication>)uow.Session.List<Authentication>(criteria);
-                return results;
+                return (List<Authentication>)uow.Session.List<Authentication>(criteria);
             }
         }
 
@@ -37,8 +35,7 @@ namespace WorkForce.DataAccessLayer
             using (var uow = UnitOfWork.Start())
             {
                 AuthenticationCriteria criteria = new AuthenticationCriteria().Authenticated();
-                var results = (List<Authentication>)uow.Session.List<Authentication>(criteria);
-                return results;
+                return (List<Authentication>)uow.Session.List<Authentication>(criteria);
             }
         }
 

@@ -166,8 +166,7 @@ namespace WorkForce.DataLayer
 
 		private CreateSchema_Sqlite buildSchema()
 		{
-			CreateSchema_Sqlite createSchema = new CreateSchema_Sqlite();
-			return createSchema;
+			return new CreateSchema_Sqlite();
 		}
 
 		private void buildDatabase(ISessionFactory sessionFactory, IDatabaseMigration createSchema)

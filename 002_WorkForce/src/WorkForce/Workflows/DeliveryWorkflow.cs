@@ -104,9 +104,7 @@ namespace WorkForce.Workflows
 			}
 
 			var val = new DeliveryValidator();
-			bool res = val.isValid( delivery );
-
-			return res;
+			return val.isValid( delivery );
 		}
 
 		protected override void OnFinished( StatefulLocation subject, object from, object to ) {				

@@ -94,9 +94,7 @@ namespace WorkForce.Workflows
 
 		protected override bool Validate( StatefulJob subject ) {
 			var val = new JobValidator();
-			bool res = val.isValid( subject );
-
-			return res;
+			return val.isValid( subject );
 		}
 
 		protected override void OnFinished( StatefulJob subject, object from, object to ) {

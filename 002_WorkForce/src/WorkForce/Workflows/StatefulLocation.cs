@@ -81,8 +81,7 @@ namespace WorkForce.Workflows
 		/// </summary>
 		public ValidationResult Validate()
 		{
-			ValidationResult rc = null;
-			return rc;
+			return null;
 		}
 		
 		public object GetStateId(object workflowId)

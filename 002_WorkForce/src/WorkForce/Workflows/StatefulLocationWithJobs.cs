@@ -45,9 +45,7 @@ namespace WorkForce.Workflows
 
         public ValidationResult Validate()
         {
-			ValidationResult validationResult = null;
-
-            return validationResult;
+            return null;
         }
 
 		public StatefulLocationWithJobs.Status? CurrentStatus

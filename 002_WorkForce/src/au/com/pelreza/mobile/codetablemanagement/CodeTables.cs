@@ -39,8 +39,7 @@ namespace au.com.pelreza.mobile.codetablemanagement
 		{
 			get
 			{
-				List<Code> codes = this.codes.ToList<Code>();
-				return codes;
+				return this.codes.ToList<Code>();
 			}
 			set
 			{
