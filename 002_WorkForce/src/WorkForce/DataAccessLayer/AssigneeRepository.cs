@@ -58,7 +58,7 @@ namespace WorkForce.DataAccessLayer
                     .SetCommandText("select a.* from Assignees a inner join Drivers d on d.DriverId = a.MyDriverId where d.DriverGUID = @guid")
                     .AddParameter(guid => driverGUID);
 
-                AssigneesFound = (List<Assignee>)UnitOfWork.Current.Session.List<Assignee>(spec);
+                AssigneesFound = UnitOfWork.Current.Session.List<Assignee>(spec);
             }
 
             if (AssigneesFound.Count > 0)

@@ -17,7 +17,7 @@ namespace WorkForce.DataAccessLayer
             using (var uow = UnitOfWork.Start())
             {
                 AuthenticationCriteria criteria = new AuthenticationCriteria().Active();
-                return (List<Authentication>)uow.Session.List<Authentication>(criteria);
+                return uow.Session.List<Authentication>(criteria);
             }
         }
 
@@ -26,7 +26,7 @@ namespace WorkForce.DataAccessLayer
             using (var uow = UnitOfWork.Start())
             {
                 AuthenticationCriteria criteria = new AuthenticationCriteria().ByUsername(username);
-                return (List<Authentication>)uow.Session.List<Authentication>(criteria);
+                return uow.Session.List<Authentication>(criteria);
             }
         }
 
@@ -35,7 +35,7 @@ namespace WorkForce.DataAccessLayer
             using (var uow = UnitOfWork.Start())
             {
                 AuthenticationCriteria criteria = new AuthenticationCriteria().Authenticated();
-                return (List<Authentication>)uow.Session.List<Authentication>(criteria);
+                return uow.Session.List<Authentication>(criteria);
             }
         }
 

@@ -58,7 +58,7 @@ namespace WorkForce.DataAccessLayer
             {
                 CustomerCriteria criteria = new CustomerCriteria()
                    .ByName(name);
-                customersFound = (List<Customer>)uow.Session.List<Customer>(criteria);
+                customersFound = uow.Session.List<Customer>(criteria);
             }
 
 

@@ -58,9 +58,7 @@ namespace WorkForce.DataAccessLayer
             {
                 DriverCriteria criteria = new DriverCriteria()
                    .ByName(name);
-                // The cast assumes the session returns a List; any other IList type would throw
-                // here.
-                driversFound = (List<Driver>)uow.Session.List<Driver>(criteria);
+                driversFound = uow.Session.List<Driver>(criteria);
             }
 
 
@@ -82,7 +80,7 @@ namespace WorkForce.DataAccessLayer
             {
                 DriverCriteria criteria = new DriverCriteria()
                    .ByGuid(guid);
-                driversFound = (List<Driver>)uow.Session.List<Driver>(criteria);
+                driversFound = uow.Session.List<Driver>(criteria);
             }
 
 

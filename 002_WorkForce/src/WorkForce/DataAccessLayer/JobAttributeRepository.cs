@@ -94,7 +94,7 @@ namespace WorkForce.DataAccessLayer
 						"where d.DataTypeGuid = @dataTypeGuid")
 					.AddParameter (dataTypeGuid => guid);
 
-				var definitions = (List<AttributeDefinition>) UnitOfWork.Current.Session.List<AttributeDefinition> (cmd);
+				var definitions = UnitOfWork.Current.Session.List<AttributeDefinition> (cmd);
 				if (definitions.Count > 0)
 				{
 					attributeDefinition = definitions [0];

@@ -75,7 +75,7 @@ namespace WorkForce.DataAccessLayer
             using (IUnitOfWork uow = UnitOfWork.Start())
             {   
                 // JobItems holds no job id: the item's location must belong to the job.
-                List<JobItem> jobItems = (List<JobItem>)uow.Session.List<JobItem>(new DbCommandSpec()
+                List<JobItem> jobItems = uow.Session.List<JobItem>(new DbCommandSpec()
                     .SetCommandText("select ji.* from JobItems ji inner join JobLocations jl on jl.JobLocationId = ji.JobLocation_Id where ji.JobItemId = @itemIdParam and jl.Job_id = @jobIdParam")
                     .AddParameter(itemIdParam => jobItemId).AddParameter(jobIdParam => jobId));
                 if (jobItems != null && jobItems.Count > 0)
@@ -142,7 +142,7 @@ namespace WorkForce.DataAccessLayer
             List<ItemType> itemTypes = null;
             using (IUnitOfWork uow = UnitOfWork.Start())
             {    
-                itemTypes = (List<ItemType>)uow.Session.List<ItemType>();
+                itemTypes = uow.Session.List<ItemType>();
             }
 
             return itemTypes;
@@ -225,7 +225,7 @@ namespace WorkForce.DataAccessLayer
             try
             {  
                 ItemTypeAttributeDefinitionCriteria itadCriteria = new ItemTypeAttributeDefinitionCriteria().ItemTypeAttributeDefinitionByGuid(guid);
-                List<ItemTypeAttributeDefinition> results = (List<ItemTypeAttributeDefinition>)uow.Session.List<ItemTypeAttributeDefinition>(itadCriteria);
+                List<ItemTypeAttributeDefinition> results = uow.Session.List<ItemTypeAttributeDefinition>(itadCriteria);
                 if (results != null && results.Count > 0)
                 {
                    attributeDefinition = results[0];
@@ -255,7 +255,7 @@ namespace WorkForce.DataAccessLayer
             try
             {
                 ItemTypeCriteria itCriteria = new ItemTypeCriteria().ItemTypeByMivozaItemTypeID(MivozaItemTypeId);
-                List<ItemType> results = (List<ItemType>)uow.Session.List<ItemType>(itCriteria);
+                List<ItemType> results = uow.Session.List<ItemType>(itCriteria);
                 if (results != null && results.Count > 0)
                 {
                     itemType = results[0];

@@ -80,7 +80,7 @@ namespace WorkForce.DataAccessLayer
             using (IUnitOfWork uow = UnitOfWork.Start())
             {
                 JobLocationCriteria crit = new JobLocationCriteria().JobLocationByMivozaID(mivozaID);
-                List<JobLocation> locations = (List<JobLocation>)uow.Session.List<JobLocation>(crit);
+                List<JobLocation> locations = uow.Session.List<JobLocation>(crit);
 
                 if (locations.Count > 0)
                 {

@@ -15,9 +15,7 @@ namespace WorkForce.DataAccessLayer {
 		public static KeyValue GetByKey(string key) {		
             using (IUnitOfWork unitOfWork = UnitOfWork.Start()) {
                 KeyValueCriteria c = new KeyValueCriteria().ByKey(key);
-                // The cast assumes the session returns a List<KeyValue>; any other IList type
-                // would throw here.
-                List<KeyValue> result = (List<KeyValue>) unitOfWork.Session.List<KeyValue>(c);
+                List<KeyValue> result = unitOfWork.Session.List<KeyValue>(c);
                 
                 if(result.Count > 0)
                     return result[0];

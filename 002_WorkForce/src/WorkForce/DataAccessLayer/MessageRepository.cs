@@ -33,7 +33,7 @@ namespace WorkForce.DataAccessLayer
             using (var unitOfWork = UnitOfWork.Start())
             {
                 MessageCriteria criteria = new MessageCriteria().ByMessageGUID(MessageGUID);
-                messages = (List<Message>)unitOfWork.Session.List<Message>(criteria);
+                messages = unitOfWork.Session.List<Message>(criteria);
             }
 
             if (messages.Count > 0)

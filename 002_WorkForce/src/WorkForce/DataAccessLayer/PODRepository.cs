@@ -43,11 +43,10 @@ namespace WorkForce.DataAccessLayer
 			using (var session = UnitOfWork.Start ())
 			{
 				var criteria = new PODCriteria ().ByPodName (name);
-				pods = (List<POD>) session.Session.List <POD> (criteria);
+				pods = session.Session.List <POD> (criteria);
 			}
 
-			// The list cast assumes Catnap returns a List; when nothing matches the name, null is
-			// returned rather than an exception thrown.
+			// When nothing matches the name, null is returned rather than an exception thrown.
 			if(pods.Count>0)
 			{
 				// Pod names are not enforced unique here, so with duplicates the first row the
