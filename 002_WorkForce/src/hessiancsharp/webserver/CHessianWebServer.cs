@@ -107,7 +107,7 @@ namespace hessiancsharp.webserver
 				byte[] buffer = outstr.ToArray();											
 				
 				// Set content length and output bytes back to client
-				int TotalBytes = (int) buffer.Length;
+				int TotalBytes = buffer.Length;
 				// This must come before the write below, because HttpListener fixes the headers
 				// once the body starts.
 				ctx.Response.ContentLength64 = TotalBytes;				
