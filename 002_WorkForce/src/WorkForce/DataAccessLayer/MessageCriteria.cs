@@ -9,9 +9,9 @@ namespace WorkForce.DataAccessLayer
         {
         }
 
-        public MessageCriteria MessageByID(int jobID)
+        public MessageCriteria MessageByID(int messageID)
         {
-            Equal("MessageId", jobID);
+            Equal("MessageId", messageID);
             return this;
         }
 

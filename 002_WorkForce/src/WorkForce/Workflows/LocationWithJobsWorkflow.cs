@@ -418,11 +418,11 @@ namespace WorkForce.Workflows
 		/// When validation fails, the validator's title and message are shown as an alert.
 		/// </summary>
 		protected override bool Validate(StatefulLocationWithJobs location) {
-			var vWithJobsValidator = new LocationWithJobsValidator();
-			var ret = vWithJobsValidator.isValid(location);
+			var validator = new LocationWithJobsValidator();
+			var ret = validator.isValid(location);
 
 			if (!ret) {
-				mViewManager.ShowAlert(vWithJobsValidator.Title, vWithJobsValidator.Message);
+				mViewManager.ShowAlert(validator.Title, validator.Message);
 			}
 			return ret;
 		}

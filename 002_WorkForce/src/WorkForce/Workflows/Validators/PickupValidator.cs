@@ -62,13 +62,13 @@ namespace WorkForce.Workflows.Validators
                 // Make sure that all items have been picked up,
                 // if not then make sure there is a reason code for the difference between planned and actual
                 bool isValid = true;
-                foreach (var j in location.Items)
+                foreach (var item in location.Items)
                 {
                     // A shortfall or an excess both count as a difference; either is accepted only
                     // with a reason code. Planned 5, actual 3, no reason fails; actual 5 passes.
-                    if (j.ActualQuantity != j.PlannedQuantity && j.ReasonCodeGUID == null)
+                    if (item.ActualQuantity != item.PlannedQuantity && item.ReasonCodeGUID == null)
                     {
-                        this.Message += "Actual Quantity for Item " + j.Description + " is not the same as the Planned Quantity and no reason for the descepency has been chosen.\n";
+                        this.Message += "Actual Quantity for Item " + item.Description + " is not the same as the Planned Quantity and no reason for the descepency has been chosen.\n";
                         isValid = false;
                     }
                 }
