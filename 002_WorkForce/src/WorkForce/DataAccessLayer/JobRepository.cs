@@ -289,7 +289,8 @@ namespace WorkForce.DataAccessLayer
 					foreach (JobItem item in location.Items)
 					{
 						// The shared context is passed so the item type is saved in this same unit
-						// of work. The false argument is kept as given.
+						// of work. With saveIfExists false, a stored type is written again only
+						// when it brings new attribute definitions.
 						JobItemRepository.Save(item.MyItemType,context, false);
 
 						//the attributedefinition are not synched up fully in the customer propery

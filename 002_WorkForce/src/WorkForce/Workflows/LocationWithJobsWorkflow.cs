@@ -328,7 +328,7 @@ namespace WorkForce.Workflows
 		}
 
 		/// <summary>
-		/// A job that is not PENDING is marked accepted first, then moved to in progress.
+		/// A job that is not ACCEPTED is marked accepted first, then moved to in progress.
 		/// </summary>
 		public void StartJob(Job job) {
 			if (JobStateManagement.GetJobStatus(
@@ -344,7 +344,7 @@ namespace WorkForce.Workflows
 
 			foreach (JobLocation location in job.Locations) {
 				// Locations that already have a status keep it; only empty ones are seeded with
-				// the arrived-in-progress status.
+				// the pickup or delivery started status.
 				if(string.IsNullOrEmpty(location.status)){
 					if (location.MyTaskType.Name == JobManager.PICKUP_JOB_NAME) {
 						location.status = JobStateManagement.GetPickupStatus (
