@@ -185,26 +185,26 @@ namespace WorkForce.DataAccessLayer
             if (itemTypeDB != null)
             {
                 itemType.ItemTypeId = itemTypeDB.ItemTypeId;
-                bool saveIfExists2 = false;
+                bool hasNewDefinition = false;
 
                 if (itemType.AttributeDefinitions != null && itemType.AttributeDefinitions.Count > 0)
                 {
                     foreach (ItemTypeAttributeDefinition def in itemType.AttributeDefinitions)
                     {
-                        ItemTypeAttributeDefinition def2 = itemTypeDB.AttributeDefinitions.Find(new Predicate<ItemTypeAttributeDefinition>(ad => ad.Guid == def.Guid));
-                        if (def2 != null)
+                        ItemTypeAttributeDefinition storedDef = itemTypeDB.AttributeDefinitions.Find(new Predicate<ItemTypeAttributeDefinition>(ad => ad.Guid == def.Guid));
+                        if (storedDef != null)
                         {
-                            def.ItemTypeAttributeDefinitionId = def2.ItemTypeAttributeDefinitionId;
+                            def.ItemTypeAttributeDefinitionId = storedDef.ItemTypeAttributeDefinitionId;
                         }
                         else
                         {
                             // A Guid not yet stored forces the type to be written even when
                             // saveIfExists is false.
-                            saveIfExists2 = true;
+                            hasNewDefinition = true;
                         }
                     }
                 }
-                if (saveIfExists || saveIfExists2)
+                if (saveIfExists || hasNewDefinition)
                 {
                     uow.Session.SaveOrUpdate(itemType);
                 }
