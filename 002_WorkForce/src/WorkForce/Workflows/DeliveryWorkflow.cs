@@ -20,9 +20,9 @@ namespace WorkForce.Workflows
 		}
 
 		protected override IStatefulWorkflow<StatefulLocation> Define() {
-			var job = new StatefulWorkflow<StatefulLocation>("delivery");
+			var workflow = new StatefulWorkflow<StatefulLocation>("delivery");
 			// A new delivery first rests in the unactioned state.
-			job.Yield( JobStateManagement.DELIVERY_STATUS.DELIVERY_UNACTIONED );
+			workflow.Yield( JobStateManagement.DELIVERY_STATUS.DELIVERY_UNACTIONED );
 				
 			IDeclaredOperation sDeparted		= Declare.Step();
 			IDeclaredOperation unableToDeliver	= Declare.Step();
@@ -32,18 +32,18 @@ namespace WorkForce.Workflows
 
 			// Requesting UNABLE_TO_DELIVER from the start skips the arrival screen and goes
 			// straight to the unable-to-deliver step.
-			job.When (
+			workflow.When (
 				(context, opts) => {
 					return opts != null && ((JobStateManagement.DELIVERY_STATUS)opts["next"]) == JobStateManagement.DELIVERY_STATUS.UNABLE_TO_DELIVER;
 				})
 				.BranchTo( unableToDeliver );
 			
 			// Normal path: show the arrival screen, then wait in ARRIVED_DELIVERY.
-			job.Do(( context ) => {
+			workflow.Do(( context ) => {
 				mViewManager.ShowArriveJobLocation( context.Job, context.Location );				
 			}).Yield (JobStateManagement.DELIVERY_STATUS.ARRIVED_DELIVERY);
 
-			job.When (
+			workflow.When (
 				(context, opts) => {
 						return opts != null && (((JobStateManagement.DELIVERY_STATUS)opts["next"]) == JobStateManagement.DELIVERY_STATUS.UNABLE_TO_DELIVER
 							|| ((JobStateManagement.DELIVERY_STATUS)opts["next"]) == JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER);
@@ -52,21 +52,21 @@ namespace WorkForce.Workflows
 
 			// Once the location can complete it moves on to departure. Otherwise the location
 			// details are shown.
-			job.When (( context ) => {
+			workflow.When (( context ) => {
 					return context.CanComplete;
 			} ).BranchTo( sDeparted )
 			.Do(( context ) => {
 				mViewManager.ShowJobLocationDetails( context.Location );				
 			});
 			
-			job.Define( sDeparted )
+			workflow.Define( sDeparted )
 				.Do( ( context ) => {
 				mViewManager.ShowDepartJobLocation( context.Job, context.Location );				
 			}).Yield( JobStateManagement.DELIVERY_STATUS.DEPARTED_DELIVERY)			
 			.When( (x) => { return true; } )
 			.BranchTo( end );
 
-            job.Define(unableToDeliver)
+            workflow.Define(unableToDeliver)
                 .Do((context) =>
                 {
                     mViewManager.ShowUnableToDeliver(context.Job, context.Location);
@@ -74,25 +74,25 @@ namespace WorkForce.Workflows
             .When((x) => { return true; })
             .BranchTo(failToDelService);
 
-			job.Define( atButUnableToDel )
+			workflow.Define( atButUnableToDel )
 				.Do( ( context ) => {
 				mViewManager.ShowUnableToDeliver( context.Job, context.Location );				
 			}).Yield( JobStateManagement.DELIVERY_STATUS.ARRIVED_BUT_UNABLE_TO_DELIVER)
 			.When( (x) => { return true; } )
 			.BranchTo( failToDelService );
 				
-			job.Define( end)
+			workflow.Define( end)
 				.Do( ( context ) => {
 					Log.LogInfo( "End of delivery for Job Location" + context.Job.Identifier );
 				});
 
-            job.Define(failToDelService)
+            workflow.Define(failToDelService)
               .Do((context) =>
               {
                   Log.LogInfo("Performing Failed to Deliver Actions");
               });
 
-			return job;
+			return workflow;
 		}
 
 		# region Internal Functionality
