@@ -1,6 +1,6 @@
 using System;
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.WorkFlows.Validators;
+using WorkForce.Workflows.Validators;
 using Rainbow.ObjectFlow.Helpers;
 using Rainbow.ObjectFlow.Interfaces;
 using Rainbow.ObjectFlow.Stateful;
@@ -94,9 +94,7 @@ namespace WorkForce.Workflows
 
 		protected override bool Validate( StatefulJob subject ) {
 			var val = new JobValidator();
-			bool res = val.isValid( subject );
-
-			return res;
+			return val.isValid( subject );
 		}
 
 		protected override void OnFinished( StatefulJob subject, object from, object to ) {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Rainbow.ObjectFlow.Stateful;
 using WorkForce.BusinessLayer.Managers;
 using au.com.pelreza.mobile.taskmanagement;
-	using WorkForce.WorkFlows.Validators;
+	using WorkForce.Workflows.Validators;
 using Rainbow.ObjectFlow.Helpers;
 
 
@@ -328,7 +328,7 @@ namespace WorkForce.Workflows
 		}
 
 		/// <summary>
-		/// A job that is not PENDING is marked accepted first, then moved to in progress.
+		/// A job that is not ACCEPTED is marked accepted first, then moved to in progress.
 		/// </summary>
 		public void StartJob(Job job) {
 			if (JobStateManagement.GetJobStatus(
@@ -344,7 +344,7 @@ namespace WorkForce.Workflows
 
 			foreach (JobLocation location in job.Locations) {
 				// Locations that already have a status keep it; only empty ones are seeded with
-				// the arrived-in-progress status.
+				// the pickup or delivery started status.
 				if(string.IsNullOrEmpty(location.status)){
 					if (location.MyTaskType.Name == JobManager.PICKUP_JOB_NAME) {
 						location.status = JobStateManagement.GetPickupStatus (
@@ -418,11 +418,11 @@ namespace WorkForce.Workflows
 		/// When validation fails, the validator's title and message are shown as an alert.
 		/// </summary>
 		protected override bool Validate(StatefulLocationWithJobs location) {
-			var vWithJobsValidator = new LocationWithJobsValidator();
-			var ret = vWithJobsValidator.isValid(location);
+			var validator = new LocationWithJobsValidator();
+			var ret = validator.isValid(location);
 
 			if (!ret) {
-				mViewManager.ShowAlert(vWithJobsValidator.Title, vWithJobsValidator.Message);
+				mViewManager.ShowAlert(validator.Title, validator.Message);
 			}
 			return ret;
 		}

@@ -3,7 +3,7 @@ using Rainbow.ObjectFlow.Stateful;
 
 using au.com.pelreza.mobile.taskmanagement;
 using WorkForce.BusinessLayer.Managers;
-using WorkForce.WorkFlows.Validators;
+using WorkForce.Workflows.Validators;
 
 namespace WorkForce.Workflows
 {
@@ -81,8 +81,7 @@ namespace WorkForce.Workflows
 		/// </summary>
 		public ValidationResult Validate()
 		{
-			ValidationResult rc = null;
-			return rc;
+			return null;
 		}
 		
 		public object GetStateId(object workflowId)
