@@ -43,7 +43,7 @@ namespace WorkForce.BusinessLayer
 					NetworkUtility.Instance.AddNetworkConnection ();
 					
 					Log.LogInfo ("Executing TaskQueueGetJob using queue " + this.QueueName);
-					Job serverJob = new HessianTaskWrapper ().GetJob ((int)((object[])Args) [0]);
+					Job serverJob = new HessianTaskWrapper ().GetJob ((int)Args [0]);
 					Log.LogInfo ("Executing TaskQueueGetJob - Job " + serverJob.Identifier + " returned from Server");
 
 					// Looked up before the cancellation check, so a cancelled job is deleted only
@@ -125,7 +125,7 @@ namespace WorkForce.BusinessLayer
 					// can be slow to return.
 					int extendedHrttpTimeout = 1200000;
 					HessianTaskWrapper webrequester = new HessianTaskWrapper(extendedHrttpTimeout);
-					List<Job> jobList = webrequester.GetAssigneeJobs (((object[])Args) [0] as string);
+					List<Job> jobList = webrequester.GetAssigneeJobs (Args [0] as string);
 					Log.LogInfo ("TaskQueueGetDriverJobs:: Jobs returned from server");
 
 					if (jobList != null && jobList.Count > 0)

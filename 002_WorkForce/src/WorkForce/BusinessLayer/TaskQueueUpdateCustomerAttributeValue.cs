@@ -42,7 +42,7 @@ namespace WorkForce.BusinessLayer {
                     var ws = new HessianAttributeWrapper();
                     // Args holds the constructor's array in order: index 0 is the entity GUID and
                     // index 1 is the value.
-                    ok = ws.UpdateCustomerAttributeValue(((object[])Args)[0] as string, ((object[])Args)[1] as CustomerAttributeValue);
+                    ok = ws.UpdateCustomerAttributeValue(Args[0] as string, Args[1] as CustomerAttributeValue);
                 } catch (Exception ex) {
                     // A server exception is logged, not rethrown, so the task reports false and
                     // the message stays queued.

@@ -43,7 +43,7 @@ namespace WorkForce.BusinessLayer {
                     var ws = new HessianAttributeWrapper();
                     // Args[0] is unboxed straight to int; index 1 is cast with "as", so a wrong
                     // type arrives at the service as null.
-                    ok = ws.UpdateJobAttributeValues((int)((object[])Args)[0], ((object[])Args)[1] as JobAttributeValue[]);
+                    ok = ws.UpdateJobAttributeValues((int)Args[0], Args[1] as JobAttributeValue[]);
                 } catch (Exception ex) {
                     // Swallowing the exception keeps the message queued until it succeeds or
                     // DaysToLive of 7 runs out.
@@ -91,7 +91,7 @@ namespace WorkForce.BusinessLayer {
                     var ws = new HessianAttributeWrapper();
                     // Args is the constructor's array: index 0 is the job id as a boxed int, index
                     // 1 is the value.
-                    ok = ws.UpdateJobAttributeValue((int)((object[])Args)[0], ((object[])Args)[1] as JobAttributeValue);
+                    ok = ws.UpdateJobAttributeValue((int)Args[0], Args[1] as JobAttributeValue);
                 } catch (Exception ex) {
                     // Failures are logged and reported as false so the queue can try again later.
                     Log.LogErrorStr("Error for TaskQueueUpdateJobAttributeValue", ex);

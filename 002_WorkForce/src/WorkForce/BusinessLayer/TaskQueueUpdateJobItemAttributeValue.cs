@@ -39,7 +39,7 @@ namespace  WorkForce.BusinessLayer {
 					
 					var ws = new HessianAttributeWrapper();
 					// Args holds the item id, then the single value.
-					ok = ws.UpdateJobItemAttributeValue((int)((object[])this.Args)[0], ((object[])Args)[1] as JobItemAttributeValue);
+					ok = ws.UpdateJobItemAttributeValue((int)this.Args[0], Args[1] as JobItemAttributeValue);
 				} catch (Exception ex) {
 					// Errors are logged and reported as false so the message remains queued.
 					Log.LogErrorStr("Error for TaskQueueUpdateJobItemAttributeValues", ex);

@@ -39,7 +39,7 @@ namespace WorkForce.BusinessLayer {
 					var ws = new HessianAttributeWrapper();
 					// Index 0 is unboxed to int; index 1 is cast with "as" and becomes null on a
 					// type mismatch.
-					ok = ws.UpdateJobItemAttributeValues((int)((object[])this.Args)[0], ((object[])Args)[1] as JobItemAttributeValue[]);
+					ok = ws.UpdateJobItemAttributeValues((int)this.Args[0], Args[1] as JobItemAttributeValue[]);
 				} catch (Exception ex) {
 					Log.LogErrorStr("Error for TaskQueueUpdateJobItemAttributeValues", ex);
 				} finally {

@@ -40,7 +40,7 @@ namespace  WorkForce.BusinessLayer {
 					
 					var ws = new HessianAttributeWrapper();
 					// Args follows the base constructor order: the location id, then the value.
-					ok = ws.UpdateJobLocationAttributeValue((int)((object[])this.Args)[0], ((object[])Args)[1] as JobLocationAttributeValue);
+					ok = ws.UpdateJobLocationAttributeValue((int)this.Args[0], Args[1] as JobLocationAttributeValue);
 				} catch (Exception ex) {
 					// A logged failure returns false, so the message is retried rather than
 					// dropped.

@@ -41,7 +41,7 @@ namespace  WorkForce.BusinessLayer {
 					var ws = new HessianAttributeWrapper();
 					// Index 0 is unboxed to int; index 1 becomes null if its type is not the
 					// array.
-					ok = ws.UpdateJobLocationAttributeValues((int)((object[])this.Args)[0], ((object[])this.Args)[1] as JobLocationAttributeValue[]);
+					ok = ws.UpdateJobLocationAttributeValues((int)this.Args[0], this.Args[1] as JobLocationAttributeValue[]);
 				} catch (Exception ex) {
 					Log.LogErrorStr("Error for TaskQueueUpdateJobLocationAttributeValues", ex);
 				} finally {
