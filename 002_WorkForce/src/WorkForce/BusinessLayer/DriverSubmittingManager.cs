@@ -123,8 +123,8 @@ namespace WorkForce.BusinessLayer
 					Log.LogInfo ("Executing TaskQueueGetDriverJobs using Server Invoke Queue");
 					// Set to 1,200,000 ms, which is 20 minutes, because a driver's full job list
 					// can be slow to return.
-					int extendedHrttpTimeout = 1200000;
-					HessianTaskWrapper webrequester = new HessianTaskWrapper(extendedHrttpTimeout);
+					int extendedHttpTimeout = 1200000;
+					HessianTaskWrapper webrequester = new HessianTaskWrapper(extendedHttpTimeout);
 					List<Job> jobList = webrequester.GetAssigneeJobs (Args [0] as string);
 					Log.LogInfo ("TaskQueueGetDriverJobs:: Jobs returned from server");
 

@@ -347,9 +347,9 @@ namespace WorkForce.BusinessLayer
             
 			var hash = 0;
             
-			var etc = Location.name + Location.address1 + Location.address2 + Location.suburb + Location.state;
+			var nameAndAddress = Location.name + Location.address1 + Location.address2 + Location.suburb + Location.state;
             
-			hash = etc.GetHashCode();
+			hash = nameAndAddress.GetHashCode();
             
 			return hash;
         }
@@ -566,9 +566,9 @@ namespace WorkForce.BusinessLayer
 
             // Concatenation lets different splits collide, such as "ab"+"c" and "a"+"bc"; Equals
             // still tells them apart.
-            var etc = location.name + location.address1 + location.address2 + location.suburb + location.state;
+            var nameAndAddress = location.name + location.address1 + location.address2 + location.suburb + location.state;
             
-			hash = etc.GetHashCode();
+			hash = nameAndAddress.GetHashCode();
             
 			return hash;
         }

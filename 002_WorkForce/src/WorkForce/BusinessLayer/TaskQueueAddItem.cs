@@ -17,9 +17,9 @@ namespace WorkForce.BusinessLayer
 	public class TaskQueueAddItem : ServerUpdateQueue
     {
 		/// <summary>
-		/// Args order is jobId, then a single JobItem despite the parameter name.
+		/// Args order is jobId, then the item.
 		/// </summary>
-		public TaskQueueAddItem(int jobId, JobItem items) : base(jobId, items)
+		public TaskQueueAddItem(int jobId, JobItem item) : base(jobId, item)
         {
             QueueName = string.Format("Job-{0}", jobId);
             DaysToLive = 7;

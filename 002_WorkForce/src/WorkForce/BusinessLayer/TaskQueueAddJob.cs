@@ -46,14 +46,14 @@ namespace WorkForce.BusinessLayer
 
 						// A positive value is the server's id for the new job; zero or less counts
 						// as failure and is retried.
-						int xmId = new HessianTaskWrapper().AddJob(job);
-						success = (xmId > 0);
+						int mivozaJobId = new HessianTaskWrapper().AddJob(job);
+						success = (mivozaJobId > 0);
 
                         if (success)
                         {
 							// Saves the server id locally so later messages can refer to the job
 							// on the server.
-							job.MivoZaJobId = xmId;
+							job.MivoZaJobId = mivozaJobId;
 							JobRepository.SaveMivozaJobId(job);
 							Log.LogInfo(string.Format("TaskQueueAddJob :: Successfully added Job to server JobId: {0} ", Args[0]));
                         }

@@ -44,15 +44,15 @@ namespace WorkForce.BusinessLayer
 
 						// A null reply means the upload failed; a non-null array is taken as the
 						// server's copy of the PODs.
-						POD[] pods2 = new HessianTaskWrapper().AddPODs(jobId, pods);
+						POD[] serverPods = new HessianTaskWrapper().AddPODs(jobId, pods);
 
-						if(pods2 != null)
+						if(serverPods != null)
 						{
 							success = true;
 
 							// Saves the returned array rather than the one sent, so any fields set
 							// by the server are kept locally.
-							WorkForce.BusinessLayer.Managers.JobManager.SavePODS(pods2);
+							WorkForce.BusinessLayer.Managers.JobManager.SavePODS(serverPods);
 							Log.LogInfo(string.Format("TaskQueueAddPod :: Successfully updated server with POD for JobId: {0} ", Args[0]));
 						}
 				} 

@@ -33,9 +33,9 @@ namespace WorkForce.BusinessLayer
                 try
                 {
                     NetworkUtility.Instance.AddNetworkConnection();
-                    HessianDriverWrapper hcw = new HessianDriverWrapper();
+                    HessianDriverWrapper hdw = new HessianDriverWrapper();
                     Log.LogInfo("Executing TaskQueueGetDriverByName using queue " + QueueName);
-                    Driver driver = hcw.GetDriver(Args[0] as string);
+                    Driver driver = hdw.GetDriver(Args[0] as string);
 
                     // Only a returned driver counts as success; null means the task is retried
                     // until its 5 attempts run out.

@@ -120,10 +120,10 @@ namespace WorkForce.BusinessLayer.Managers
 				if(AuthenticationManager.current != null)
 				{
 					string sessionGuid = AuthenticationManager.current.DriverGUID;
-					string deviceGUID = Settings.DeviceIP;
+					string deviceIP = Settings.DeviceIP;
 					if(sessionGuid != null)
 					{
-						WebPositionsManager.AddLocationForBatchProcessing(sessionGuid, deviceGUID, position);
+						WebPositionsManager.AddLocationForBatchProcessing(sessionGuid, deviceIP, position);
 					}
 					else
 					{
