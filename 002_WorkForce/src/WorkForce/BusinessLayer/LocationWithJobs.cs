@@ -134,9 +134,7 @@ namespace WorkForce.BusinessLayer
         {
             get
             {
-                var result = 0;
-
-                return result;
+                return 0;
             }
         }
 
@@ -345,13 +343,9 @@ namespace WorkForce.BusinessLayer
         {
             if (ReferenceEquals(Location, null)) return 0;
             
-			var hash = 0;
-            
 			var nameAndAddress = Location.name + Location.address1 + Location.address2 + Location.suburb + Location.state;
             
-			hash = nameAndAddress.GetHashCode();
-            
-			return hash;
+			return nameAndAddress.GetHashCode();
         }
 
         private JobLocation CloneLocation(JobLocation location)
@@ -562,15 +556,11 @@ namespace WorkForce.BusinessLayer
         {
             if (ReferenceEquals(location, null)) return 0;
 
-            var hash = 0;
-
             // Concatenation lets different splits collide, such as "ab"+"c" and "a"+"bc"; Equals
             // still tells them apart.
             var nameAndAddress = location.name + location.address1 + location.address2 + location.suburb + location.state;
             
-			hash = nameAndAddress.GetHashCode();
-            
-			return hash;
+			return nameAndAddress.GetHashCode();
         }
         #endregion
     }

@@ -296,8 +296,7 @@ namespace WorkForce.Services
 
             // Convert.ToInt32 accepts any numeric reply and turns null into 0. It throws
             // OverflowException when the value is beyond the int range.
-            int jitemid = Convert.ToInt32(result);
-            return jitemid;
+            return Convert.ToInt32(result);
         }
 
         public JobItem[] AddItems(int jobId, JobItem[] items)
@@ -334,8 +333,7 @@ namespace WorkForce.Services
             object result = HessianMethodCaller.DoHessianMethodCall(args, methodInfo);
             
             // As in AddItem, null becomes 0. A caller cannot tell that from a real id of 0.
-            int jodpodid = Convert.ToInt32(result);
-            return jodpodid;
+            return Convert.ToInt32(result);
 
         }
 
