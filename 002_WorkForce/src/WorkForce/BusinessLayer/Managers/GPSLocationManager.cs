@@ -27,7 +27,7 @@ namespace WorkForce.BusinessLayer.Managers
 		public int UpdatePeriod { get; set; }
 		public Context mContext { get; set; }
 		/// <summary>
-		/// Set when the object is created and not read in the code shown here.
+		/// Set when the object is created and never read.
 		/// </summary>
 		private DateTime LastUpdateTime = DateTime.Now;
 		#endregion Fields
