@@ -27,7 +27,7 @@ namespace WorkForce.BusinessLayer.Managers
 		public int UpdatePeriod { get; set; }
 		public Context mContext { get; set; }
 		/// <summary>
-		/// Set when the object is created and not read in the code shown here.
+		/// Set when the object is created and never read.
 		/// </summary>
 		private DateTime LastUpdateTime = DateTime.Now;
 		#endregion Fields
@@ -120,10 +120,10 @@ namespace WorkForce.BusinessLayer.Managers
 				if(AuthenticationManager.current != null)
 				{
 					string sessionGuid = AuthenticationManager.current.DriverGUID;
-					string deviceGUID = Settings.DeviceIP;
+					string deviceIP = Settings.DeviceIP;
 					if(sessionGuid != null)
 					{
-						WebPositionsManager.AddLocationForBatchProcessing(sessionGuid, deviceGUID, position);
+						WebPositionsManager.AddLocationForBatchProcessing(sessionGuid, deviceIP, position);
 					}
 					else
 					{

@@ -43,7 +43,7 @@ namespace WorkForce.BusinessLayer
 					NetworkUtility.Instance.AddNetworkConnection ();
 					
 					Log.LogInfo ("Executing TaskQueueGetJob using queue " + this.QueueName);
-					Job serverJob = new HessianTaskWrapper ().GetJob ((int)((object[])Args) [0]);
+					Job serverJob = new HessianTaskWrapper ().GetJob ((int)Args [0]);
 					Log.LogInfo ("Executing TaskQueueGetJob - Job " + serverJob.Identifier + " returned from Server");
 
 					// Looked up before the cancellation check, so a cancelled job is deleted only
@@ -123,9 +123,9 @@ namespace WorkForce.BusinessLayer
 					Log.LogInfo ("Executing TaskQueueGetDriverJobs using Server Invoke Queue");
 					// Set to 1,200,000 ms, which is 20 minutes, because a driver's full job list
 					// can be slow to return.
-					int extendedHrttpTimeout = 1200000;
-					HessianTaskWrapper webrequester = new HessianTaskWrapper(extendedHrttpTimeout);
-					List<Job> jobList = webrequester.GetAssigneeJobs (((object[])Args) [0] as string);
+					int extendedHttpTimeout = 1200000;
+					HessianTaskWrapper webrequester = new HessianTaskWrapper(extendedHttpTimeout);
+					List<Job> jobList = webrequester.GetAssigneeJobs (Args [0] as string);
 					Log.LogInfo ("TaskQueueGetDriverJobs:: Jobs returned from server");
 
 					if (jobList != null && jobList.Count > 0)
