@@ -112,7 +112,7 @@ namespace WorkForce.BusinessLayer.Managers
             using (var uow = UnitOfWork.Start())
             {
                 AuthenticationCriteria criteria = new AuthenticationCriteria().ByUsername(driverName);
-                List<Authentication> authTokenList = (List<Authentication>)uow.Session.List<Authentication>(criteria);
+                List<Authentication> authTokenList = uow.Session.List<Authentication>(criteria);
 
                 if (authTokenList.Count > 0)
                 {
@@ -131,7 +131,7 @@ namespace WorkForce.BusinessLayer.Managers
             using (var uow = UnitOfWork.Start())
             {
                 AuthenticationCriteria criteria = new AuthenticationCriteria().ByUsername(driverName);
-                List<Authentication> authTokenList = (List<Authentication>)uow.Session.List<Authentication>(criteria);
+                List<Authentication> authTokenList = uow.Session.List<Authentication>(criteria);
 
                 if (authTokenList.Count > 0)
                 {
@@ -233,7 +233,7 @@ namespace WorkForce.BusinessLayer.Managers
             using (var uow = UnitOfWork.Start())
             {
                 AuthenticationCriteria criteria = new AuthenticationCriteria().ByUsername(token.Username);
-                List<Authentication> authTokenList = (List<Authentication>)uow.Session.List<Authentication>(criteria);
+                List<Authentication> authTokenList = uow.Session.List<Authentication>(criteria);
 
                 if (authTokenList.Count > 0)
                 {
