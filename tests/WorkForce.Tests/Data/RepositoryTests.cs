@@ -25,14 +25,14 @@ namespace WorkForce.Tests.Data
 			MessageRepository.Save(new Message("Load", "Pick up at 9", "m-1") { Created = sent, RespondedTo = true });
 			MessageRepository.Save(new Message("Other", "text", "m-2"));
 
-			var message = MessageRepository.GeMessageByGUID("m-1");
+			var message = MessageRepository.GetMessageByGUID("m-1");
 			Assert.Equal("Pick up at 9", message.MessageBody);
 			Assert.Equal(sent, message.Created);
 			Assert.True(message.RespondedTo);
 			Assert.Equal("Load", MessageRepository.GetMessage(message.MessageId).Subject);
 
 			MessageRepository.Delete(message.MessageId);
-			Assert.Null(MessageRepository.GeMessageByGUID("m-1"));
+			Assert.Null(MessageRepository.GetMessageByGUID("m-1"));
 			Assert.Single(MessageRepository.Find());
 		}
 
@@ -78,13 +78,13 @@ namespace WorkForce.Tests.Data
 			CustomerAttributeRepository.Save(value);
 			var found = CustomerRepository.GetCustomerForCustomerValueAttributeId(value.CustomerAttributeValueId);
 			Assert.Equal("gold", found.AttributeValues.Single().Value);
-			Assert.Equal("tier", CustomerRepository.GeCustomerByUserName("Acme").AttributeValues[0].MyAttributeDefinition.Guid);
+			Assert.Equal("tier", CustomerRepository.GetCustomerByUserName("Acme").AttributeValues[0].MyAttributeDefinition.Guid);
 			Assert.Equal("van", DriverRepository.GetDriverByGuid("d-1").MyVehicle.Name);
-			Assert.Equal("phone", DriverRepository.GeDriverByName("kim").MyDevice.Guid);
+			Assert.Equal("phone", DriverRepository.GetDriverByName("kim").MyDevice.Guid);
 
 			CustomerRepository.Delete(found);
 			DriverRepository.Delete(driver.DriverId);
-			Assert.Null(CustomerRepository.GeCustomerByUserName("Acme"));
+			Assert.Null(CustomerRepository.GetCustomerByUserName("Acme"));
 			Assert.Empty(DriverRepository.Find());
 		}
 

@@ -50,7 +50,7 @@ namespace WorkForce.DataAccessLayer
         /// <summary>
         /// Matches on the Name field, not a username; returns the first match or null.
         /// </summary>
-        public static Customer GeCustomerByUserName(string name)
+        public static Customer GetCustomerByUserName(string name)
         {
 
             List<Customer> customersFound = null;

@@ -36,7 +36,7 @@ namespace WorkForce.DataAccessLayer
             return driverList;
         }
 
-        public static Driver Getdriver(int driverId)
+        public static Driver GetDriver(int driverId)
         {
             Driver driverFound = null;
             using (IUnitOfWork uow = UnitOfWork.Start())
@@ -50,7 +50,7 @@ namespace WorkForce.DataAccessLayer
         /// <summary>
         /// Returns only the first match on username, or null when none match.
         /// </summary>
-        public static Driver GeDriverByName(string name)
+        public static Driver GetDriverByName(string name)
         {
 
             List<Driver> driversFound = null;

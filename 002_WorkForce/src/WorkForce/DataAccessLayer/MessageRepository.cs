@@ -27,7 +27,7 @@ namespace WorkForce.DataAccessLayer
             return message;
         }
 
-        public static Message GeMessageByGUID(string MessageGUID)
+        public static Message GetMessageByGUID(string MessageGUID)
         {
             List<Message> messages = null;
             using (var unitOfWork = UnitOfWork.Start())

@@ -37,7 +37,7 @@ namespace WorkForce.DataAccessLayer
 			return pod;	
 		}
 
-		public static POD GePODByPodName(string name)
+		public static POD GetPODByPodName(string name)
 		{
 			List<POD> pods=null;
 			using (var session = UnitOfWork.Start ())

@@ -23,7 +23,7 @@ namespace WorkForce.BusinessLayer.Managers
         {
             foreach (Message message in messages)
             {
-                Message existingMessage = MessageRepository.GeMessageByGUID(message.MessageGUID);
+                Message existingMessage = MessageRepository.GetMessageByGUID(message.MessageGUID);
                 if (existingMessage == null)
                 {
                     MessageRepository.Save(message);
@@ -65,7 +65,7 @@ namespace WorkForce.BusinessLayer.Managers
         public static void AcknowledgeMessage(string MessageGUID)
         {
             // Mark the server msg as read
-            Message msg = MessageRepository.GeMessageByGUID(MessageGUID);
+            Message msg = MessageRepository.GetMessageByGUID(MessageGUID);
             if (msg == null)
             {
                 throw new System.InvalidOperationException(string.Format("Message Id, {0}, does not exist.", MessageGUID));
