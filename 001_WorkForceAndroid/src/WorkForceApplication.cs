@@ -253,7 +253,7 @@ namespace WorkForce.Android
 
 						var task = new TaskQueueDevicePing ( Settings.DeviceID, Settings.DeviceIP );
 
-						((ServerUpdateQueue)task).Enqueue();
+						task.Enqueue();
 					}
 					break;
 						
@@ -270,7 +270,7 @@ namespace WorkForce.Android
 					
 						var task = new TaskQueueDevicePing ( Settings.DeviceID, Settings.DeviceIP );
 					
-						( (ServerUpdateQueue)task ).Enqueue();
+						task.Enqueue();
 					}
 					break;
 				}
@@ -298,7 +298,7 @@ namespace WorkForce.Android
 							
 							var task = new TaskQueueDevicePing ( Settings.DeviceID, Settings.DeviceIP );
 							
-							( (ServerUpdateQueue)task ).Enqueue();
+							task.Enqueue();
 							break;
 							
 						case ReachabilityStatus.ViaWWAN:
@@ -316,7 +316,7 @@ namespace WorkForce.Android
 							// both cases share one switch scope.
 							task = new TaskQueueDevicePing ( Settings.DeviceID, Settings.DeviceIP );
 							
-							( (ServerUpdateQueue)task ).Enqueue();
+							task.Enqueue();
 							break;
 					}
 				};

@@ -287,11 +287,11 @@ namespace WorkForce.Android.UI
 				var adapter = (JobItemListItemAdapter)this.ListAdapter;
 				if ( adapter.Items != null )
 				{
-					foundItem = ( JobItem )adapter.Items.Find( i => i.Description == barcode );
+					foundItem = adapter.Items.Find( i => i.Description == barcode );
 
 					if(foundItem == null)
 					{
-						foundItem = (JobItem)adapter.Items.Find(i => barcode == JobItemsManager.GetBarCode(i));
+						foundItem = adapter.Items.Find(i => barcode == JobItemsManager.GetBarCode(i));
 					}
 				}
 			}
@@ -311,7 +311,7 @@ namespace WorkForce.Android.UI
 				var adapter = (JobItemListItemAdapter)this.ListAdapter;
 				if ( adapter.Items != null )
 				{
-					foundItem = ( JobItem )adapter.Items.Find( i => i.ActualQuantity == 0 );
+					foundItem = adapter.Items.Find( i => i.ActualQuantity == 0 );
 				}
 			}
 			return foundItem;

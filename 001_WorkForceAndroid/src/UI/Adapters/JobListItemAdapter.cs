@@ -48,7 +48,7 @@ namespace WorkForce.Android.UI.Adapters
 			if (job != null)
 			{
 				// The row id is the job id, or 0 when there is no item.
-				return (long)job.JobId;
+				return job.JobId;
 			}
 			
 			return 0;
