@@ -197,12 +197,12 @@ namespace WorkForce.Android
                     return true;
                 }
 
-                var spinner = V.spinnerReasons.SelectedItem as JavaObject<ReasonCode>;
+                var reason = V.spinnerReasons.SelectedItem as JavaObject<ReasonCode>;
                 var comments = V.editTextComments.Text;
 
                 // Records the chosen code and free-text comments against the current delivery
                 // before returning to the tab's root.
-                mApp.UnableToDeliverCurrentDelivery(spinner.Value.Code, comments);
+                mApp.UnableToDeliverCurrentDelivery(reason.Value.Code, comments);
                 (ParentFragment as TabContentFragment).PopBackToRoot ();
 
                 return true;

@@ -200,10 +200,10 @@ namespace WorkForce.Android.UI
 																				}
 																				else
 																				{
-																					AlertDialog.Builder complaintWarningDialog = new AlertDialog.Builder(
+																					AlertDialog.Builder undoAlert = new AlertDialog.Builder(
 																							this.Activity,
 																							AlertDialog.ThemeDeviceDefaultDark );
-																					complaintWarningDialog.SetTitle( "Undo Item" )
+																					undoAlert.SetTitle( "Undo Item" )
 																							.SetMessage(
 																								"Item: " + item.Description +
 																									 "\r\n\r\n" +

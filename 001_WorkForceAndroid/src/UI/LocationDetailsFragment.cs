@@ -116,8 +116,8 @@ namespace WorkForce.Android.UI
 			var M = new MenuWrapper (menu);
 
 			// only show the "Arrived at" if not yet at the location
-			bool atLocation = (!mLocation.IsAtLocation ());
-			if (atLocation) {
+			bool notAtLocation = (!mLocation.IsAtLocation ());
+			if (notAtLocation) {
 				M.action_arrive_location.SetVisible (true);
 				M.action_depart_location.SetVisible (false);
 				M.action_resume_location.SetVisible (false);

@@ -302,9 +302,9 @@ namespace WorkForce.Android.UI
 		// ~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~`
 		private ActionBar.Tab createMapTab ()
 		{
-			var settingsTab = ActionBar.NewTab ();
-			settingsTab.SetText (this.Resources.GetString (Resource.String.label_tab_map));
-			settingsTab.TabSelected += delegate (object sender, ActionBar.TabEventArgs args)
+			var mapTab = ActionBar.NewTab ();
+			mapTab.SetText (this.Resources.GetString (Resource.String.label_tab_map));
+			mapTab.TabSelected += delegate (object sender, ActionBar.TabEventArgs args)
 			{
 				var ft = FragmentManager.BeginTransaction ();
 				
@@ -335,7 +335,7 @@ namespace WorkForce.Android.UI
 				mCurrentTabTag = "MapTab";
 			};
 			
-			return settingsTab;
+			return mapTab;
 		}
 
 		// ~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~
@@ -364,7 +364,7 @@ namespace WorkForce.Android.UI
 		{
 			// While a fragment is pushed above a tab's root, logout, refresh and add-message are
 			// hidden. They only appear at a tab's root.
-			bool responseCode = true;
+			bool atTabRoot = true;
 			
 			if (!string.IsNullOrEmpty (mCurrentTabTag))
 			{
@@ -372,26 +372,26 @@ namespace WorkForce.Android.UI
 				
 				if (currentFragment != null && currentFragment is TabContentFragment && !(currentFragment as TabContentFragment).IsRootOnTop)
 				{
-					responseCode = false;
+					atTabRoot = false;
 				}
 			}
 			
 			var logoutItem = menu.FindItem (Resource.Id.menu_item_logout);
 			if (logoutItem != null)
 			{
-				logoutItem.SetVisible (responseCode);
+				logoutItem.SetVisible (atTabRoot);
 			}
 			
 			var refreshItem = menu.FindItem (Resource.Id.menu_item_refresh);
 			if (refreshItem != null)
 			{
-				refreshItem.SetVisible (responseCode);
+				refreshItem.SetVisible (atTabRoot);
 			}
 			
 			var addMessageItem = menu.FindItem (Resource.Id.menu_item_add_message);
 			if (addMessageItem != null)
 			{
-				addMessageItem.SetVisible (responseCode);
+				addMessageItem.SetVisible (atTabRoot);
 			}
 			
 			return base.OnPrepareOptionsMenu (menu);

@@ -117,9 +117,9 @@ namespace WorkForce.Android.UI
 
 			// Walks from the newest entry down, popping each one not named with the root tag.
 			// Entries are popped from the top, so this assumes the root entry sits at the bottom.
-			int backStackEntryCount = ChildFragmentManager.BackStackEntryCount - 1;
+			int lastEntryIndex = ChildFragmentManager.BackStackEntryCount - 1;
 
-			for (int i=backStackEntryCount; i>=0; i--)
+			for (int i=lastEntryIndex; i>=0; i--)
 				if (ChildFragmentManager.GetBackStackEntryAt (i).Name != mRootTag)
 					ChildFragmentManager.PopBackStackImmediate ();
 		}

@@ -107,7 +107,7 @@ namespace WorkForce.Android.UI.Adapters
 			
 			var priorityImageView = (ImageView)convertView.FindViewById (Resource.Id.cell_priority);
 			// Invisible rather than Gone keeps the icon's space, so columns line up across rows.
-			var priorityResourceId = selectStatusIcon (job);
+			var priorityResourceId = selectPriorityIcon (job);
 			if (priorityResourceId != null)
 			{
 				priorityImageView.SetImageDrawable (mContext.Resources.GetDrawable ((int)priorityResourceId));
@@ -200,7 +200,7 @@ namespace WorkForce.Android.UI.Adapters
 		}
 		
 		// ~~~~~~~~~~~~~~~~~~~~~
-		private int? selectStatusIcon (Job job)
+		private int? selectPriorityIcon (Job job)
 		{
 			// Exact, case-sensitive match. Any other priority gets no icon.
 			if (job.Priority == "Priority")
