@@ -185,7 +185,7 @@ namespace WorkForce.Android
             if(itemId == Resource.Id.menu_done)
             {
                 // Validate
-                var valid = (V.spinnerReasons.SelectedItemPosition >= 0) ;;
+                var valid = (V.spinnerReasons.SelectedItemPosition >= 0);
 
                 if(!valid)
                 {

@@ -17,7 +17,6 @@ using Mivoza.Runtime.Logging;
 using Mivoza.Runtime.Network;
 using Mivoza.Runtime.DataLayer;
 using Mivoza.Runtime.QueueManagement;
-using System.Threading.Tasks;
 using Android.Content.PM;
 
 namespace WorkForce.Android
