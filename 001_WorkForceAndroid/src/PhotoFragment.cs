@@ -150,9 +150,7 @@ namespace WorkForce.Android
             // Now we will load the image and have BitmapFactory resize it for us.
             options.InSampleSize = inSampleSize;
             options.InJustDecodeBounds = false;
-            Bitmap resizedBitmap = BitmapFactory.DecodeFile(fileName, options);
-
-            return resizedBitmap;
+            return BitmapFactory.DecodeFile(fileName, options);
         }
 
         bool IsThereAnAppToTakePictures()
