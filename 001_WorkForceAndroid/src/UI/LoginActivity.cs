@@ -345,14 +345,13 @@ namespace WorkForce.Android.UI
                     // Download Code table process
                 } else if (progress.CodeTableProgress > 0 && progress.CodeTableProgress < 100) {
                     // The bar stays indeterminate until the first code table percentage arrives.
-                    // For example, 42.7 is shown as 42.
                     V.ProgressBar.Indeterminate = false;
-                    V.ProgressBar.Progress = (int) progress.CodeTableProgress;
+                    V.ProgressBar.Progress = progress.CodeTableProgress;
                     V.LoginStatusMessageView.Text = "Downloading Code Tables";
 
                     // Job File Download process
                 } else if (progress.JobsDownloadProgress > 0 && progress.JobsDownloadProgress < 100) {
-                    V.ProgressBar.Progress = (int) progress.JobsDownloadProgress;
+                    V.ProgressBar.Progress = progress.JobsDownloadProgress;
                     V.LoginStatusMessageView.Text = "Downloading Jobs";
                 }
 
