@@ -17,7 +17,6 @@ using Mivoza.Runtime.Logging;
 using Mivoza.Runtime.Network;
 using Mivoza.Runtime.DataLayer;
 using Mivoza.Runtime.QueueManagement;
-using System.Threading.Tasks;
 using Android.Content.PM;
 
 namespace WorkForce.Android
@@ -253,7 +252,7 @@ namespace WorkForce.Android
 
 						var task = new TaskQueueDevicePing ( Settings.DeviceID, Settings.DeviceIP );
 
-						((ServerUpdateQueue)task).Enqueue();
+						task.Enqueue();
 					}
 					break;
 						
@@ -270,7 +269,7 @@ namespace WorkForce.Android
 					
 						var task = new TaskQueueDevicePing ( Settings.DeviceID, Settings.DeviceIP );
 					
-						( (ServerUpdateQueue)task ).Enqueue();
+						task.Enqueue();
 					}
 					break;
 				}
@@ -298,7 +297,7 @@ namespace WorkForce.Android
 							
 							var task = new TaskQueueDevicePing ( Settings.DeviceID, Settings.DeviceIP );
 							
-							( (ServerUpdateQueue)task ).Enqueue();
+							task.Enqueue();
 							break;
 							
 						case ReachabilityStatus.ViaWWAN:
@@ -316,7 +315,7 @@ namespace WorkForce.Android
 							// both cases share one switch scope.
 							task = new TaskQueueDevicePing ( Settings.DeviceID, Settings.DeviceIP );
 							
-							( (ServerUpdateQueue)task ).Enqueue();
+							task.Enqueue();
 							break;
 					}
 				};

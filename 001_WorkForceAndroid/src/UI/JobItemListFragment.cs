@@ -200,10 +200,10 @@ namespace WorkForce.Android.UI
 																				}
 																				else
 																				{
-																					AlertDialog.Builder complaintWarningDialog = new AlertDialog.Builder(
+																					AlertDialog.Builder undoAlert = new AlertDialog.Builder(
 																							this.Activity,
 																							AlertDialog.ThemeDeviceDefaultDark );
-																					complaintWarningDialog.SetTitle( "Undo Item" )
+																					undoAlert.SetTitle( "Undo Item" )
 																							.SetMessage(
 																								"Item: " + item.Description +
 																									 "\r\n\r\n" +
@@ -287,11 +287,11 @@ namespace WorkForce.Android.UI
 				var adapter = (JobItemListItemAdapter)this.ListAdapter;
 				if ( adapter.Items != null )
 				{
-					foundItem = ( JobItem )adapter.Items.Find( i => i.Description == barcode );
+					foundItem = adapter.Items.Find( i => i.Description == barcode );
 
 					if(foundItem == null)
 					{
-						foundItem = (JobItem)adapter.Items.Find(i => barcode == JobItemsManager.GetBarCode(i));
+						foundItem = adapter.Items.Find(i => barcode == JobItemsManager.GetBarCode(i));
 					}
 				}
 			}
@@ -311,7 +311,7 @@ namespace WorkForce.Android.UI
 				var adapter = (JobItemListItemAdapter)this.ListAdapter;
 				if ( adapter.Items != null )
 				{
-					foundItem = ( JobItem )adapter.Items.Find( i => i.ActualQuantity == 0 );
+					foundItem = adapter.Items.Find( i => i.ActualQuantity == 0 );
 				}
 			}
 			return foundItem;
