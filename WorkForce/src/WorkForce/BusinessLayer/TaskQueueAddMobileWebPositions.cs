@@ -31,10 +31,10 @@ namespace WorkForce.BusinessLayer
                 {
                     NetworkUtility.Instance.AddNetworkConnection();
                     Log.LogInfo("Executing TaskQueueAddMobileWebPositions using queue " + QueueName);
-                    HessianGeoLocationWrapper hssc = new HessianGeoLocationWrapper();
+                    HessianGeoLocationWrapper hglw = new HessianGeoLocationWrapper();
                     // Success follows the server's reply; false or an exception leaves the batch
                     // queued for another of its 5 attempts.
-                    success = hssc.ReportGeoPositions(Args[0] as string, Args[1] as string, Args[2] as MobileWebPositionCollection);
+                    success = hglw.ReportGeoPositions(Args[0] as string, Args[1] as string, Args[2] as MobileWebPositionCollection);
                     if (success)
                     {
                         Log.LogInfo("Mobile web positions updated successfully");
