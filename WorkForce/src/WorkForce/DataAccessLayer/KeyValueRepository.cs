@@ -34,9 +34,9 @@ namespace WorkForce.DataAccessLayer {
 		/// <summary>
 		/// The parameter is the row id (KeyValueId), not the key string.
 		/// </summary>
-		public static void Delete(int keyValue) {
+		public static void Delete(int keyValueId) {
             using (IUnitOfWork unitOfWork = UnitOfWork.Start()) {
-                unitOfWork.Session.Delete<KeyValue>(keyValue);
+                unitOfWork.Session.Delete<KeyValue>(keyValueId);
             }      
 		}		
 	}
