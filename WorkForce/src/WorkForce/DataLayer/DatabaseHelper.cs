@@ -181,10 +181,10 @@ namespace WorkForce.DataLayer
 		}
 
 		// Configures the database and details, specifies the adapter to use.
-		private ISessionFactory configure(string databaseName)
+		private ISessionFactory configure(string databasePath)
 		{
-			// databaseName is the full file path from the constructor, not just the file name.
-			IConfigurator configurator = Configure.ConnectionString("Data source=" + databaseName);
+			// databasePath is the full file path from the constructor, not just the file name.
+			IConfigurator configurator = Configure.ConnectionString("Data source=" + databasePath);
 			SqliteAdapter sqliteAdapter = new SqliteAdapter(typeof(SqliteConnection));
 			configurator.DatabaseAdapter(sqliteAdapter);
 
