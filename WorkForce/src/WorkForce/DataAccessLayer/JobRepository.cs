@@ -68,8 +68,6 @@ namespace WorkForce.DataAccessLayer
 			Assignee dr = AssigneeRepository.GetAssignee (DriverName);
 
 			if (dr != null) {
-				int AssigneeId = dr.AssigneeId;
-
 				using (UnitOfWork.Start ()) {
 
 					// The driver is matched by AssigneeName here, but by Drivers.Username in the
