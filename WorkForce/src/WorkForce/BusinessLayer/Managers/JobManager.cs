@@ -517,7 +517,7 @@ namespace WorkForce.BusinessLayer.Managers
                     deliveries.Add(location);
                 }
             }
-            return deliveries.ToArray(); ;
+            return deliveries.ToArray();
         }
         
         private static Job GetJobByIdentifier(String JobIdentifier)
