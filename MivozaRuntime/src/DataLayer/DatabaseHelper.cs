@@ -132,12 +132,12 @@ namespace Mivoza.Runtime.DataLayer
         /// <summary>
         /// Creates a runtime SQLite session for the given database
         /// </summary>
-        /// <param name="databaseName">The name of the database to create the session for.</param>
+        /// <param name="databasePath">The path of the database to create the session for.</param>
         /// <returns></returns>
-        private ISessionFactory configure(string databaseName)
+        private ISessionFactory configure(string databasePath)
         {
             //sqlite
-            var configurator = Configure.ConnectionString("Data source=" + databaseName);
+            var configurator = Configure.ConnectionString("Data source=" + databasePath);
             var adapter = new SqliteAdapter(typeof(SqliteConnection));
             configurator.DatabaseAdapter(adapter);
 			
