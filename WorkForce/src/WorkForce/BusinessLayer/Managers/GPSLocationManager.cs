@@ -119,11 +119,11 @@ namespace WorkForce.BusinessLayer.Managers
 				Log.LogInfo("Updating Position with - Lat = " + position.latitude + " Long = " + position.longitude + " Speed = " + position.speed);
 				if(AuthenticationManager.current != null)
 				{
-					string sessionGuid = AuthenticationManager.current.DriverGUID;
+					string driverGUID = AuthenticationManager.current.DriverGUID;
 					string deviceIP = Settings.DeviceIP;
-					if(sessionGuid != null)
+					if(driverGUID != null)
 					{
-						WebPositionsManager.AddLocationForBatchProcessing(sessionGuid, deviceIP, position);
+						WebPositionsManager.AddLocationForBatchProcessing(driverGUID, deviceIP, position);
 					}
 					else
 					{
