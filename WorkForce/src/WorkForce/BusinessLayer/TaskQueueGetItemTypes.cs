@@ -20,7 +20,7 @@ namespace WorkForce.BusinessLayer
 	/// usage: 
 	/// 
 	/// TaskQueueGetItemTypes aTaskQueueGetItemTypes = new TaskQueueGetItemTypes(driverGUID);
-	/// aTaskQueueGetItemTypes.AddMessage();
+	/// aTaskQueueGetItemTypes.Enqueue();
 	/// 
 	/// </summary>
 	public class TaskQueueGetItemTypes : ServerUpdateQueue
