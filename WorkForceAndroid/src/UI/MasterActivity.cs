@@ -177,7 +177,7 @@ namespace WorkForce.Android.UI
 				if (fragment == null)
 				{
 					var listFragment = new MessageListFragment ();
-					listFragment.MessageSeleted += (object sender2, MessageItemClickEventArgs e2) =>
+					listFragment.MessageSelected += (object sender2, MessageItemClickEventArgs e2) =>
 					{
 						var message = e2.Message;
 						if (message != null)

@@ -15,7 +15,7 @@ using WorkForce.BusinessLayer.Managers;
 namespace WorkForce.Android.UI
 {
 	/// <summary>
-	/// Shows the driver's messages newest first and raises MessageSeleted when a row is tapped; the
+	/// Shows the driver's messages newest first and raises MessageSelected when a row is tapped; the
 	/// details arrow pushes a MessageDetailsFragment onto the parent tab.
 	/// </summary>
 	public class MessageListFragment : ListFragment
@@ -25,7 +25,7 @@ namespace WorkForce.Android.UI
 		{
 		}
 
-		public event EventHandler<MessageItemClickEventArgs> MessageSeleted;
+		public event EventHandler<MessageItemClickEventArgs> MessageSelected;
 
 		public override void OnCreate (Bundle savedInstanceState)
 		{
@@ -60,8 +60,8 @@ namespace WorkForce.Android.UI
 				var message = e.Message;
 				if (message != null) {
 
-					if (MessageSeleted != null)
-						MessageSeleted (sender, e);
+					if (MessageSelected != null)
+						MessageSelected (sender, e);
 				}
 			};
 
