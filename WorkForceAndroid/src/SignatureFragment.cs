@@ -151,7 +151,7 @@ namespace WorkForce.Android
             // fails.
             JobLocationsManager.SendPODToServer(currentJob.MivoZaJobId, currentLocation.MivoZaJobID, sigPod);
 
-            ((this.ParentFragment as TabContentFragment)).PopBackStack();
+            (this.ParentFragment as TabContentFragment).PopBackStack();
             return true;
         }
 

@@ -74,7 +74,7 @@ namespace WorkForce.Android.UI {
 				bundle.PutInt (JobLocationListFragment.ARG_JOB_ID, mJobId);
 				fragment.Arguments = bundle;
 
-				((this.ParentFragment as TabContentFragment)).ShowFragment (fragment, false, JobLocationListFragment.TAG);
+				(this.ParentFragment as TabContentFragment).ShowFragment (fragment, false, JobLocationListFragment.TAG);
 				return true;
 
 			default:

@@ -79,7 +79,7 @@ namespace WorkForce.Android.UI
 					fragment.Arguments = bundle;
 
 					// show the message details with back button set to true
-					((this.ParentFragment as TabContentFragment)).ShowFragment(fragment, true, MessageDetailsFragment.TAG);
+					(this.ParentFragment as TabContentFragment).ShowFragment(fragment, true, MessageDetailsFragment.TAG);
 				}
 			};
 
