@@ -124,7 +124,7 @@ namespace WorkForce.Android
                     if((e.Event.Action == KeyEventActions.Down) && e.KeyCode == Keycode.Enter)
                     {
                         InputMethodManager imm = (InputMethodManager)mApp.GetSystemService (Context.InputMethodService);
-                        imm.HideSoftInputFromWindow (commentTV.WindowToken, 0);
+                        imm.HideSoftInputFromWindow (commentTV.WindowToken, HideSoftInputFlags.None);
                         e.Handled = true;
                     }
                     else
